@@ -1,0 +1,11 @@
+namespace FenneTia
+{
+	/// <summary>
+	/// Last serves as the count of list types.
+	/// </summary>
+	public enum EConnListTypes
+	{
+		Connect,
+		Locked,
+		Last
+	}}

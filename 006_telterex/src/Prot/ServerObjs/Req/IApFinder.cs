@@ -1,0 +1,7 @@
+namespace Prot.ServerObjs.Req
+{
+    public interface IApFinder
+    {
+        Prot.ServerObjs.Req.APInfo FindAPInList(byte[] _MacAddr);
+    }
+}

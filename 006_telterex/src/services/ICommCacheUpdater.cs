@@ -1,0 +1,7 @@
+namespace services
+{
+    public interface ICommCacheUpdater
+    {
+        void UpdaeReqCommCache(out telterex.cl.ReqCommunityCache _CcToUpdate);
+    }
+}

@@ -1,0 +1,9 @@
+using SolveTo;
+
+namespace services
+{
+	public interface Service
+	{
+		ServiceHeader SrvcHeader { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace telterex.cl
+{
+using SolveTo;
+
+	public interface Service
+	{
+		Header Header { get; set; }
+	}
+}
