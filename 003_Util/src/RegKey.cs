@@ -1,0 +1,137 @@
+using System;
+using Microsoft.Win32;
+
+namespace Util
+{
+	/// <summary>
+	/// A registry key kept as its root and path. Every call opens the real key, acts and closes
+	/// it again, so a value written by one process is seen by the others at once. Close only
+	/// marks this object closed; any later call throws RegKeyClosedException.
+	/// </summary>
+	public class RegKey
+	{
+		private RegistryKey m_Root;
+		private string m_Path;
+		private bool m_Writable;
+		private bool m_Closed = false;
+
+		/// <summary>
+		/// The key the service shares with its clients: HKCU\Software\TelteRexSrv.
+		/// </summary>
+		public RegKey() : this(Registry.CurrentUser, Consts.Reg.GloabalServiceKey, true)
+		{
+		}
+
+		public RegKey(RegistryKey _Root, string _Path, bool _Writable)
+		{
+			m_Root = _Root;
+			m_Path = _Path;
+			m_Writable = _Writable;
+		}
+
+		private RegistryKey Open(bool _ForWrite)
+		{
+			if (m_Closed)
+				throw new RegKeyClosedException();
+			if (_ForWrite && m_Writable)
+				return m_Root.CreateSubKey(m_Path);
+			return m_Root.OpenSubKey(m_Path, false);
+		}
+
+		private object GetValue(string _Name)
+		{
+			RegistryKey key = Open(false);
+			if (key == null)
+				return null;
+			try
+			{
+				return key.GetValue(_Name);
+			}
+			finally
+			{
+				key.Close();
+			}
+		}
+
+		private void SetValue(string _Name, object _Value, RegistryValueKind _Kind)
+		{
+			RegistryKey key = Open(true);
+			try
+			{
+				key.SetValue(_Name, _Value, _Kind);
+			}
+			finally
+			{
+				key.Close();
+			}
+		}
+
+		public void Set(string _Name, string _Value)
+		{
+			SetValue(_Name, _Value, RegistryValueKind.String);
+		}
+
+		public void Set(string _Name, int _Value)
+		{
+			SetValue(_Name, _Value, RegistryValueKind.DWord);
+		}
+
+		/// <summary>
+		/// Stored as the number 1 or 0.
+		/// </summary>
+		public void Set(string _Name, bool _Value)
+		{
+			Set(_Name, _Value ? 1 : 0);
+		}
+
+		public int GetInt(string _Name, int _Default)
+		{
+			object val = GetValue(_Name);
+			try
+			{
+				return val == null ? _Default : Convert.ToInt32(val);
+			}
+			catch (FormatException)
+			{
+				return _Default;
+			}
+		}
+
+		public bool GetBool(string _Name, bool _Default)
+		{
+			return GetInt(_Name, _Default ? 1 : 0) != 0;
+		}
+
+		/// <summary>
+		/// A missing value reads as the empty string.
+		/// </summary>
+		public string GetStr(string _Name)
+		{
+			return GetStr(_Name, string.Empty);
+		}
+
+		public string GetStr(string _Name, string _Default)
+		{
+			object val = GetValue(_Name);
+			return val == null ? _Default : val.ToString();
+		}
+
+		public void DeleteValue(string _Name)
+		{
+			RegistryKey key = Open(true);
+			try
+			{
+				key.DeleteValue(_Name, false);
+			}
+			finally
+			{
+				key.Close();
+			}
+		}
+
+		public void Close()
+		{
+			m_Closed = true;
+		}
+	}
+}
