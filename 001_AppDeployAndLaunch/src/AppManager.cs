@@ -185,8 +185,8 @@ namespace AppDeployAndLaunch {
          private List<string> GetAllRoots() {
              List<string> _Roots = new List<string>();
              // The device root is always first, so it is searched before the storage cards.
-             _Roots.Add("\\");
-             foreach (string _Dir in Directory.GetDirectories("\\")) {
+             _Roots.Add(Path.DirectorySeparatorChar.ToString());
+             foreach (string _Dir in Directory.GetDirectories(Path.DirectorySeparatorChar.ToString())) {
                  DirectoryInfo _DirInfo = new DirectoryInfo(_Dir);
                  // Storage cards show up as top-level folders flagged Temporary.
                  if ((_DirInfo.Attributes & FileAttributes.Temporary) == FileAttributes.Temporary) {

@@ -139,7 +139,7 @@ namespace Util
 			key.Set( "EulaShown" , true );
 			key.Close();
 			Close();
-			Process.Start( Globals.TelteRexPath( "telterex.exe" ) , "" );
+			Process.Start( Globals.TelteRexPath( "TelteRex.exe" ) , "" );
 		}
 
 		void OnDecline( object sender, System.EventArgs e )
