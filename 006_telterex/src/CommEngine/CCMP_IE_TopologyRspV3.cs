@@ -23,7 +23,7 @@ namespace CommEngine
         private CT_NetworkType m_networkType;
         private CT_Cipher m_encType;
         private byte m_keyEncIdx;
-        private CT_Uint16 m_accessability;
+        private CT_Accessibility m_accessability;
         private CT_IPAddr m_defaultGw;
         private CT_IPAddr m_dns;
         private CT_IPAddr m_subnetMask;
@@ -97,7 +97,7 @@ namespace CommEngine
             set { m_keyEncIdx = value; }
         }
 
-        public CT_Uint16 Accessability
+        public CT_Accessibility Accessability
         {
             get { return m_accessability; }
             set { m_accessability = value; }
@@ -168,7 +168,7 @@ namespace CommEngine
             get
             {
                 if (m_reserved3 == null)
-                    return Vendors.ELoginType.NONE;
+                    return Vendors.ELoginType.UNKNOWN;
                 return (Vendors.ELoginType)m_reserved3.Value;
             }
             set

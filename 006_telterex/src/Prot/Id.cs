@@ -187,7 +187,9 @@ namespace Prot.Enums
 		NONE = 0,
 		ENCRYPTED = 1,
 		WEP = 2,
-		WPA = 3
+		WPA = 3,
+		OPEN = NONE,
+		WPA_AES = WPA
 	}
 
 	public enum EPlatform
@@ -242,10 +244,12 @@ namespace Prot.Enums
 	public enum ECStatus : byte
 	{
 		STATUS_OK = 0,
+		SUCCESS = STATUS_OK,
 		STATUS_FAIL = 1,
 		STATUS_CANCELED = 2,
 		STATUS_TIMEOUT = 3,
 		STATUS_PARAM_ERROR = 4,
+		ENGAGED = 5,			// the user is logged in elsewhere
 		STATUS_PROTOCOL_ERROR = 9,
 		STATUS_USER_DOES_NOT_EXIST = 18,
 		STATUS_PWD_RETRIEVE_ERROR = 27
@@ -403,6 +407,11 @@ namespace Prot.Enums
 		MSR_TYPE_ACCESSIBILITY_STATE_CHANGED = 128,
 		
 		MSR_TYPE_CAPTIVE_PORTAL_DETECTED = 2048,
+
+		NotCllctd_Mask = MSR_TYPE_NONE,
+		EMsrTyp_Assoc = MSR_TYPE_DEFAULT_AP,
+		ECllctd_Mask = MSR_TYPE_ACCESSIBILITY_STATE_CHANGED,
+		EMsrTyp_Captive = MSR_TYPE_CAPTIVE_PORTAL_DETECTED,
 	}
 
 	#endregion Message Type
@@ -415,6 +424,14 @@ namespace Prot.Enums
 		NO_GW = 1,
 		KNOWN_GW = 2,
 		INTERNET_ACCESS = 3,
+		// the server's verdict
+		GOOD,
+		BAD,
+		BLOCKED,
+		NOT_PREFERRED,
+		// what the client measured
+		INET_USER = INTERNET_ACCESS,
+		INET_NOT_FREE = KNOWN_GW,
 	}
 	#endregion Ap Accessibility
 	#endregion Enums

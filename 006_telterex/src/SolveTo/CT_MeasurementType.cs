@@ -55,18 +55,18 @@ namespace SolveTo
             string ret = string.Empty;
             int msrType = this.GetVal();
 
-            if (msrType == (int)EMsrType.NONE)
+            if (msrType == (int)EMsrType.MSR_TYPE_NONE)
                 ret = "None";
 
             // Flags are appended in a fixed order, and the leading space is trimmed afterwards;
             // for example, ACC_CHGD together with CP gives "AccChgd CP".
-            if ((msrType & (int)EMsrType.ACC_CHGD) > (int)EMsrType.NONE)
+            if ((msrType & (int)EMsrType.MSR_TYPE_ACCESSIBILITY_STATE_CHANGED) > (int)EMsrType.MSR_TYPE_NONE)
                 ret += " AccChgd";
-            if ((msrType & (int)EMsrType.CP) > (int)EMsrType.NONE)
+            if ((msrType & (int)EMsrType.MSR_TYPE_CAPTIVE_PORTAL_DETECTED) > (int)EMsrType.MSR_TYPE_NONE)
                 ret += " CP";
-            if ((msrType & (int)EMsrType.DFLT_AP) > (int)EMsrType.NONE)
+            if ((msrType & (int)EMsrType.MSR_TYPE_DEFAULT_AP) > (int)EMsrType.MSR_TYPE_NONE)
                 ret += " DfAP";
-            if ((msrType & (int)EMsrType.LONG_TRIP) > (int)EMsrType.NONE)
+            if ((msrType & (int)EMsrType.MSR_TYPE_LONG_TRIP_MEASURED) > (int)EMsrType.MSR_TYPE_NONE)
                 ret += " LngTrp";
 
              ret = ret.TrimStart(' ');

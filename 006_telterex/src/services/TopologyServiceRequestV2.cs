@@ -91,9 +91,10 @@ namespace services
                 this.req = m_TplgyMngr.GetTopologyV3List();
             }
 
-            // Runs on every call whatever the managers' state; an exception from the Wi-Fi layer
-            // propagates to the caller.
-            clientIP = WiFiImpl.GetIPAddress().ToString();
+            // Runs on every call whatever the managers' state; with no IP the unresolved-address
+            // marker is sent, as in the connection report.
+            System.Net.IPAddress ip = WiFiImpl.GetIPAddress();
+            clientIP = (ip != null) ? ip.ToString() : Prot.Profs.Server.UnresolvedIPAddr.ToString();
 
 
             if (null != m_CommCacheUpdtr)

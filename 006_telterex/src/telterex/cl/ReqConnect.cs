@@ -48,7 +48,7 @@ using Comm;
                 OneTouch = null;
             }
             osInfo = new OsInfo();
-            Log.SrvrLog("[telterexVer:{0}][CellOperator:{1}][DataChannelMask:{2}][Flags:{3}]{OT:{4}}",
+            Util.Log.SrvrLog("[telterexVer:{0}][CellOperator:{1}][DataChannelMask:{2}][Flags:{3}]{{OT:{4}}}",
                 telterexVer, CellOperator, DataChannelMask, Flags, OTDataToString());
         }
 
@@ -167,7 +167,7 @@ using Comm;
             }
             catch (Exception ex)
             {
-                Log.SrvrLog("Problem getting OneTouch data: {0}", ex.Message);
+                Util.Log.SrvrLog("Problem getting OneTouch data: {0}", ex.Message);
             }
 
             if (lst.Count > 0)

@@ -48,38 +48,38 @@ namespace telterex.cl
         public override void PrepareReq()
         {
             telterexVer = Profs.Client.SWVersionAsUInt64;
-            Log.SrvrLog("wVer:{0}", telterexVer);
+            Util.Log.SrvrLog("wVer:{0}", telterexVer);
 
             mac = Profs.Client.AdapterMacAddr;
-            Log.SrvrLog("mac:{0}", BitConverter.ToString(mac, 0));
+            Util.Log.SrvrLog("mac:{0}", BitConverter.ToString(mac, 0));
 
             string strUniqId = GetUniqueDeviceID();
             uniqId = new byte[strUniqId.Length];
 
             System.Text.Encoding.ASCII.GetBytes(strUniqId, 0, strUniqId.Length, uniqId, 0);
-            Log.SrvrLog("uId:{0}", BitConverter.ToString(uniqId, 0));
+            Util.Log.SrvrLog("uId:{0}", BitConverter.ToString(uniqId, 0));
 
             manuf = PlatformDetector.GetManufacturer();
-            Log.SrvrLog("manuf:{0}", manuf);
+            Util.Log.SrvrLog("manuf:{0}", manuf);
 
             model = PlatformDetector.GetDeviceModel();
-            Log.SrvrLog("model:{0}", model);
+            Util.Log.SrvrLog("model:{0}", model);
 
             secSinceInst = GetSecSinceInst();
-            Log.SrvrLog("secSinceInst:{0}", secSinceInst);
+            Util.Log.SrvrLog("secSinceInst:{0}", secSinceInst);
 
             resX = BaseParams.InitCfg.ResX;
-            Log.SrvrLog("resX:{0}", resX);
+            Util.Log.SrvrLog("resX:{0}", resX);
 
             resY = BaseParams.InitCfg.ResY;
-            Log.SrvrLog("resY:{0}", resY);
+            Util.Log.SrvrLog("resY:{0}", resY);
 
             Flags = GetFlags();
-            Log.SrvrLog("Flags:{0}", Flags);
+            Util.Log.SrvrLog("Flags:{0}", Flags);
             
             osInfo = new OsInfo();
             campaign = new Cmpgn();
-            Log.SrvrLog("Campaign- Chnl:{0},ID:{1}", campaign.Channel, campaign.Id);
+            Util.Log.SrvrLog("Campaign- Chnl:{0},ID:{1}", campaign.Channel, campaign.Id);
         }
 
         public override string MethodOnServer

@@ -80,7 +80,7 @@ using Util;
             }
             catch (Exception ex)
             {
-                Log.SrvrLog("Err while dnldng: {0}", ex.Message);
+                Util.Log.SrvrLog("Err while dnldng: {0}", ex.Message);
             }
             m_DownloadTrd = null;
         }
@@ -93,14 +93,14 @@ using Util;
 
                     if (TelterexVer == BaseParams.Update.TelterexVer && BaseParams.Update.UpdateComplete)
                     {
-                        Log.SrvrLog("Ver:{0} already downloaded.", telterexVer);
+                        Util.Log.SrvrLog("Ver:{0} already downloaded.", telterexVer);
                         return;
                     }
                     else if (m_DownloadTrd != null)
                     {
                         if (TelterexVer == BaseParams.Update.TelterexVer)
                         {
-                            Log.SrvrLog("Ver:{0} is being downloaded.", telterexVer);
+                            Util.Log.SrvrLog("Ver:{0} is being downloaded.", telterexVer);
                             return;
                         }
                         else
@@ -137,7 +137,7 @@ using Util;
             }
             catch (Exception ex)
             {
-                Log.SrvrLog("Err in DoUpdate:{0}", ex.Message);
+                Util.Log.SrvrLog("Err in DoUpdate:{0}", ex.Message);
             }
         }
     }

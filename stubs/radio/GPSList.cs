@@ -1,0 +1,16 @@
+// Stands in for the phone's GPS receiver (Comm.GPSList), compiled into telterex.dll. The stand-in
+// phone has no receiver: StartGPS says so, and GetGPSData (stubs/win) never has a fix.
+namespace Comm
+{
+	public class GPSList
+	{
+		public static bool StartGPS()
+		{
+			return false;
+		}
+
+		public static void StopGPS()
+		{
+		}
+	}
+}
