@@ -15,7 +15,7 @@ using Util;
 using Xunit;
 
 /// <summary>
-/// The five server calls as ServerMan makes them: requests of telterex.dll prepared by their own
+/// The five server calls as ServerMan makes them: requests of telterexlib.dll prepared by their own
 /// PrepareReq, sent through the Hessian stand-in to the server stand-in (in process, on a free
 /// port, with the example data of stubs/TelteRexServer and a state folder of its own).
 /// </summary>

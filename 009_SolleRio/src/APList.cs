@@ -4,7 +4,8 @@ using
 System.Text;
 
 using BelraBex;
-using Prot;
+using Util;
+using Prot.ServerObjs.Req;
 using Comm;
 
 namespace

@@ -81,6 +81,15 @@ namespace PelnoDor
             }
         }
 
+        /// <summary>
+        /// Left and Right go on to the focused box's KeyDown, which changes the tab, as on the
+        /// phone; the desktop would move the focus with them instead.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            return keyData != Keys.Left && keyData != Keys.Right && base.ProcessDialogKey(keyData);
+        }
+
         #endregion
 
         #region Properties

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using SolleRio.Events;
 using SolleRio;
-using SolleRio.UiEvents;
-using PelnoDor.Icons;
 using Microsoft.WindowsCE.Forms;
 using Util;
 
-using TelterexControls.Dialogs;
 using TelterexControls;
-using TelterexControls.Icons;
 using TelterexControls.Interfaces;
 
 using SolleRio.Resources;
@@ -243,8 +238,8 @@ namespace PelnoDor
                 chkBox.CheckStateChanged += new EventHandler(SaveOptions);
             }
 
-            m_OptionsTb.RdBtnAskConfirm.CheckStateChanged += new EventHandler(SaveOptions);
-            m_OptionsTb.RdBtnTurnWiFiOn.CheckStateChanged += new EventHandler(SaveOptions);
+            m_OptionsTb.RdBtnAskConfirm.CheckedChanged += new EventHandler(SaveOptions);
+            m_OptionsTb.RdBtnTurnWiFiOn.CheckedChanged += new EventHandler(SaveOptions);
 
             m_MenuItmWiFiOnOff.Click += new EventHandler(WiFiOnOff_Click);
             m_MenuItmAutoManual.Click += new EventHandler(AutoManual_Click);

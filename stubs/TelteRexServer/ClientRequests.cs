@@ -1,5 +1,5 @@
 // Part of the TelteRex server stand-in: the methods of com.telterex.service.ClientRequestHandler
-// the client calls, each answered with the response class of telterex.dll that the client reads.
+// the client calls, each answered with the response class of telterexlib.dll that the client reads.
 using System;
 using System.Collections;
 using System.Collections.Generic;

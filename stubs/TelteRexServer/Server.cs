@@ -25,7 +25,7 @@ namespace TelteRexServer
 		private readonly string m_Folder;
 		private readonly HttpListener m_Listener = new HttpListener();
 		/// <summary>
-		/// The reader finds the request types among the loaded assemblies: telterex.dll is loaded
+		/// The reader finds the request types among the loaded assemblies: telterexlib.dll is loaded
 		/// before the first call.
 		/// </summary>
 		private readonly Assembly m_Protocol = typeof(com.telterex.service.ClientRequestHandler).Assembly;

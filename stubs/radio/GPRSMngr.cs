@@ -1,5 +1,5 @@
 // Stands in for the phone's cellular data connection manager (Comm.GPRSMngr), compiled into
-// telterex.dll. The stand-in phone has no cellular data connection, so there is none to close.
+// telterexlib.dll. The stand-in phone has no cellular data connection, so there is none to close.
 using Util;
 
 namespace Comm

@@ -1,4 +1,4 @@
-// Stands in for the phone's GPS receiver (Comm.GPSList), compiled into telterex.dll. The stand-in
+// Stands in for the phone's GPS receiver (Comm.GPSList), compiled into telterexlib.dll. The stand-in
 // phone has no receiver: StartGPS says so, and GetGPSData (stubs/win) never has a fix.
 namespace Comm
 {

@@ -1,5 +1,5 @@
 // Stands in for the phone's Wi-Fi adapter (the driver and Zero Config calls behind Comm.WiFiImpl),
-// compiled into telterex.dll. The air is a text file: $TELTEREX_RADIO_FILE, else radio.txt in the
+// compiled into telterexlib.dll. The air is a text file: $TELTEREX_RADIO_FILE, else radio.txt in the
 // install folder. One access point a line, '#' starts a comment:
 //     SSID, MAC, RSSI (dBm), security (OPEN, WEP or WPA), key
 // Kept here per process: power (on at start), the scan list (the file as last read by Refresh),

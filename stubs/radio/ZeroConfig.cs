@@ -1,5 +1,5 @@
 // Stands in for Windows Mobile's Wireless Zero Config (Comm.ZeroConfig), compiled into
-// telterex.dll: clearing the preferred list of the radio stand-in (WiFiImpl.cs).
+// telterexlib.dll: clearing the preferred list of the radio stand-in (WiFiImpl.cs).
 namespace Comm
 {
 	public class ZeroConfig

@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 
 using Util;
 using Prot;
+using Prot.ServerObjs.Req;
 using Comm;
 using TelterexControls;
 using TelterexControls.Interfaces;
@@ -36,7 +37,7 @@ namespace SolleRio
         private string          m_MarkString            = "*";
         private int             m_MarkIndex             = 3;
         private bool            m_SortDown              = false;
-        private Comm.APList.SortType  m_SortType        = APList.SortType.SortByType;
+        private SolleRio.APList.SortType  m_SortType        = APList.SortType.SortByType;
         private APList          m_APList                = null;
         private APList          m_GUIAPList             = null;
         private ListViewItem    m_ActiveAPLstItm        = null;
@@ -727,10 +728,10 @@ namespace SolleRio
             {
                 secHole = m_ImageLayers[2][0] as Icon;
             }
-            else if (_apInfo.IsCP || _apInfo.LoginType != ELoginType.None)
+            else if (_apInfo.IsCP || _apInfo.LoginType != ELoginType.UNKNOWN)
             {
                 int index = 2;
-                if (_apInfo.LoginType != ELoginType.None)
+                if (_apInfo.LoginType != ELoginType.UNKNOWN)
                 {
                     index = (int)_apInfo.LoginType;
                 }
@@ -844,7 +845,7 @@ namespace SolleRio
             // Unknown-category networks use the fixed images at the start of the image list, found
             // through the WiFiImages enum order. That order has to match the image list;
             // reordering the enum changes the icons shown.
-            if (_apInfo.Category == ECategories.Unknown)
+            if (_apInfo.Category == ECategories.DEFAULT)
             {
                 // Captive stays the default for an unverified, unlocked captive-portal network.
                 WiFiImages WIFIImage = WiFiImages.CaptiveImage;
@@ -1038,7 +1039,7 @@ namespace SolleRio
             }
         }
 		
-        public Comm.APList.SortType SortType
+        public SolleRio.APList.SortType SortType
         {
             get
             {

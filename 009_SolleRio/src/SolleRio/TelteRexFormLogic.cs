@@ -127,34 +127,34 @@ namespace SolleRio
 
                 // Scan failure and Wi-Fi off leave the display as it is, because SetWiFiGUIState
                 // has already shown the off state.
-                if (LatestServiceMsg == (int)EServiceMessages.WIFI_AUTO_SCAN_FAILED ||
-                    LatestServiceMsg == (int)EServiceMessages.WIFI_OFF)
+                if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_AUTO_CONNECT_FAILED_MSG ||
+                    LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_WIFI_OFF_MSG)
                 {
                     // We're through
                     return;
                 }
-                else if (LatestServiceMsg == (int)EServiceMessages.WIFI_AUTO_NO_WIFI_AP ||
-                    LatestServiceMsg == (int)EServiceMessages.WIFI_AUTO_CONNECT_REQ)
+                else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_WIFI_DISCONNECT_MSG ||
+                    LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_MAN_CONNECT_FAILED_MSG)
                 {
                     WiFiDisconnect();
                     return;
                 }
-                else if (LatestServiceMsg == (int)EServiceMessages.WIFI_AUTO_WIFI_AP_FOUND )
+                else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_WIFI_CONNECT_MSG )
                 {
                     WiFiConnect();
                     return;
                 }
-                else if (LatestServiceMsg == (int)EServiceMessages.WIFI_TRYING_TO_CONNECT)
+                else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_TRYING_TO_CONNECT_MSG)
                 {
                     TryingToConnect(m_ConnectedSSIDName);
                     return;
                 }
-                else if (LatestServiceMsg == (int)EServiceMessages.WIFI_ASSOCIATED)
+                else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_WIFI_ASSOCIATE_MSG)
                 {
                     WiFiAssociated(m_ConnectedSSIDName);
                     return;
                 }
-                else if (LatestServiceMsg == (int)EServiceMessages.WIFI_AP_TELTEREX_VERIFYING)
+                else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_VERIFYING_AP_MSG)
                 {
                     VerifyingAP(m_ConnectedSSIDName);
                 }
@@ -1070,13 +1070,13 @@ namespace SolleRio
             m_SpotsTab.SortType = (APList.SortType)(byte)Reg.GetInt("SortType", (int)APList.SortType.SortByName);
             switch (m_SpotsTab.SortType)
             {
-                case TelterexControls.APList.SortType.SortByName:
+                case SolleRio.APList.SortType.SortByName:
                     SetSortMenuItem(m_MenuItemNameSort);
                     break;
-                case TelterexControls.APList.SortType.SortByQuality:
+                case SolleRio.APList.SortType.SortByQuality:
                     SetSortMenuItem(m_MenuItemQualitySort);
                     break;
-                case TelterexControls.APList.SortType.SortByType:
+                case SolleRio.APList.SortType.SortByType:
                     SetSortMenuItem(m_MenuItemStatusSort);
                     break;
             }

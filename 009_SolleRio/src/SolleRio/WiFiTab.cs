@@ -134,7 +134,7 @@ namespace SolleRio
             }
             else
             {
-                TelteRexFormLogic.APLargeImgList.ImageSize = new Size(16, 16);
+                TelteRexFormLogic.APImgList.ImageSize = new Size(16, 16);
                 nameResourses = new string[] { "Captive16", 
             "Ver16",
             "Locked16",
