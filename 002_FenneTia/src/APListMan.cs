@@ -337,11 +337,11 @@ namespace FenneTia
         {
             try
             {
-                Log.EngineLog("NotifyGUIScanUpdate: HasClients={0}, HoldScans={1}", ClientNotifier.HasGUIClients, HoldGuiScanUpdates);
+                Log.EngineLog("NotifyGUIScanUpdate: HasClients={0}, HoldScans={1}", Engine.ClientNotifier.HasGUIClients, HoldGuiScanUpdates);
 
                 Sort();
 
-                if (ClientNotifier.HasGUIClients && !HoldGuiScanUpdates)
+                if (Engine.ClientNotifier.HasGUIClients && !HoldGuiScanUpdates)
                 {
                     m_ConnectList.SaveList("ConList" + m_ScanNum);
                     m_LockedList.SaveList("LockedList" + m_ScanNum);
@@ -360,7 +360,7 @@ namespace FenneTia
         /// </summary>
         public void OnSaveFinished(int scanNum)
         {
-            ClientNotifier.ScanUpdated(scanNum);
+            Engine.ClientNotifier.ScanUpdated(scanNum);
             m_ScanUpdateNeeded = false;
         }
 
@@ -772,7 +772,7 @@ namespace FenneTia
 
             if (m_ScanUpdateNeeded)
             {
-                if (ClientNotifier.HasGUIClients)
+                if (Engine.ClientNotifier.HasGUIClients)
                 {
                     Log.EngineLog("Timer activating GUI notification");
                     NotifyGUIScanUpdate();
@@ -780,14 +780,14 @@ namespace FenneTia
             }
         }
         /// <summary>
-        /// The loop assumes ECommonCategories has exactly four values, 0 to 3, which the counter
-        /// updates above index directly.
+        /// Every ECommonCategories value gets a counter; OTHER is read by WiFiOnLogic and never
+        /// counted above.
         /// </summary>
         private void ResetCommonCategoriesCounters()
         {
             m_CommonCategoriesCounters.Clear();
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i <= (int)ECommonCategories.OTHER; i++)
                 m_CommonCategoriesCounters.Add((ECommonCategories)i, 0);
         }
         #endregion

@@ -6,6 +6,7 @@ using Util;
 using Microsoft.Win32;
 using Prot;
 using Prot.Reports;
+using Comm;
 
 namespace FenneTia 
 {
@@ -379,7 +380,7 @@ namespace FenneTia
             int int_val = Bool2Int(_Success);
             NotifyClients(EServiceMessages.TELTEREX_SERVICE_CLIENT_REG_RES_MSG, int_val);
         }
-        public void LoginRes(Enums.ECStatus _ECStatus) 
+        public void LoginRes(Prot.Enums.ECStatus _ECStatus) 
         {
             NotifyClients(EServiceMessages.TELTEREX_SERVICE_LOGIN_RES_MSG, (uint)_ECStatus);
 

@@ -32,7 +32,7 @@ namespace FenneTia
                     _CcToUpdate.ReqPartition[ii].TimeStamp = CatalogFiles[ii].Header.ServerUpdateTime;
                     _CcToUpdate.ReqPartition[ii].ErrIndication = (int)CatalogFiles[ii].ErrIndication;
 
-                    Log.SrvrLog("Request TimeStamp={0}, PidName={1}, ErrIndication={2}",
+                    Util.Log.SrvrLog("Request TimeStamp={0}, PidName={1}, ErrIndication={2}",
                                     _CcToUpdate.ReqPartition[ii].TimeStamp,
                                     _CcToUpdate.ReqPartition[ii].PidName,
                                     _CcToUpdate.ReqPartition[ii].ErrIndication);

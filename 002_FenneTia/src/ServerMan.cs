@@ -425,20 +425,20 @@ namespace FenneTia
 
 				switch (sRes.ID)
 				{
-					case Prot.Enums.CCMPResIDS.CLIENT_REGISTER:
+					case Prot.Enums.CCMPResIDS.CCMP_RES_ID_CLIENT_REG:
 					{
 						bRet = HandleClientRegRes(sRes);
 						break;
 					}
 
-					case Prot.Enums.CCMPResIDS.LOGIN:
+					case Prot.Enums.CCMPResIDS.CCMP_RES_ID_LOGIN_RES:
 					{
 						bRet = HandleLoginRes(sRes);
 						Engine.ClientNotifier.LoginRes((Prot.Enums.ECStatus)m_msgToGui);
 						break;
 					}
 
-					case Prot.Enums.CCMPResIDS.CONNECTION_REPORT_UPDATE:
+					case Prot.Enums.CCMPResIDS.CCMP_RES_ID_CON_REPORT:
 					{
 						if (null == sRes)
 						{
@@ -453,14 +453,14 @@ namespace FenneTia
 						break;
 					}
 
-					case Prot.Enums.CCMPResIDS.CONNECT:
+					case Prot.Enums.CCMPResIDS.CCMP_RES_ID_CON_RES:
 					{
 						Util.Log.SrvrLog("Connected to server");
 						bRet = HandleConRes(sRes);
 						break;
 					}
 
-					case Prot.Enums.CCMPResIDS.GET_TOPOLOGY:
+					case Prot.Enums.CCMPResIDS.CCMP_RES_ID_TOPOLOGY_RES:
 					{
 						bRet = HandleTopologyRes(sRes);
 						if (m_msgToGui.GetType() == typeof(Int16))
@@ -595,7 +595,7 @@ namespace FenneTia
 					#region Load profiles
 					case ESrvrStatus.LOAD_PROFILES:
 					{
-						telterex.cl.Prot.Profs.LoadAll();
+						Prot.Profs.LoadAll();
 						m_SrvrStatus = ESrvrStatus.CLIENT_REG;
 						bRet = true;
 						break;
@@ -604,7 +604,7 @@ namespace FenneTia
 					#region Client register
 					case ESrvrStatus.CLIENT_REG:
 					{
-						if (telterex.cl.Prot.Profs.Client.CurrClientID == Util.BaseParams.InitCfg.UnknownClientID)
+						if (Prot.Profs.Client.CurrClientID == Util.BaseParams.InitCfg.UnknownClientID)
 						{
 							bRet = this.PrepareAndSendReqToSrvr(m_clntRegReq);
 						}
@@ -775,7 +775,7 @@ namespace FenneTia
 			bool bRet = false;			
 			try
 			{
-				m_msgToGui = Prot.Enums.ECStatus.FAIL;
+				m_msgToGui = Prot.Enums.ECStatus.STATUS_FAIL;
 				services.LoginServiceResponse sResLgn = sRes as services.LoginServiceResponse;
 				if ((sResLgn != null) && (sResLgn.Response != null))
 				{
@@ -841,7 +841,7 @@ namespace FenneTia
 					m_msgToGui = _TplgyApInfo.ConnectedUsers.Value;
 				}
 
-				Prot.APInfo apInfo = Engine.APListMan.FindAPInList(_TplgyApInfo.MacAddr.Value);
+				Prot.ServerObjs.Req.APInfo apInfo = Engine.APListMan.FindAPInList(_TplgyApInfo.MacAddr.Value);
 				if (apInfo != null)
 				{
 					apInfo.ToLog(Util.LogType.SRV, "State before topology: ");
@@ -852,12 +852,12 @@ namespace FenneTia
 
 					switch (_TplgyApInfo.ApServiceType.ServiceType)
 					{
-						case Prot.Enums.EServiceType.INTERNET:
+						case Prot.Enums.EServiceType.eServiceNone:
 						{
 							apInfo.IsCP = false;
 							break;
 						}
-						case Prot.Enums.EServiceType.CAPTIVE_PORTAL:
+						case Prot.Enums.EServiceType.eServiceCaptivePortal:
 						{
 							apInfo.IsCP = true;
 							break;
@@ -943,7 +943,7 @@ namespace FenneTia
 					{
 						string url = rp.Url.TrimEnd(new char[] { '/' });                       
 						url = String.Format("{0}/{1}", url, rp.PidName);
-                        string file = String.Format("{0}\\{1}{2}", Util.BaseParams.SrvrMan.CommCacheFolder, rp.PidName, Util.BaseParams.TmpExtension);
+                        string file = Path.Combine(Util.BaseParams.SrvrMan.CommCacheFolder, rp.PidName + Util.BaseParams.TmpExtension);
 						file = Util.Globals.TelteRexDataPath(file);
 						m_DownloadMngr.AddDownload(url, file);
 					}

@@ -11,7 +11,7 @@ using Prot.Enums;
 
 using Comm;
 using CommEngine;
-using Engine;
+using Prot.ServerObjs.Req;
 namespace FenneTia
 {
     /// <summary>
@@ -247,7 +247,7 @@ namespace FenneTia
                 double lng=0;
                 double lat=0;
 
-                EMappingType mapType = EMappingType.EBssdb;
+                EMappingType mapType = EMappingType.eNotMappedType;
 
                 if (GPSList.StartGPS())
                 {
@@ -257,12 +257,12 @@ namespace FenneTia
                     // failed reads, so three failures wait 500 ms in total.
                     for (int i = 0; i < 3; )
                     {
-                        GetGPSData(ref lng, ref lat);
-                        // A zero in either value counts as no fix. The report then keeps EBssdb
+                        GetGPSData(ref lat, ref lng);
+                        // A zero in either value counts as no fix. The report then keeps eNotMappedType
                         // and sends 0 for both coordinates.
                         if ((lng != 0) && (lat != 0))
                         {
-                            mapType = EMappingType.EGpsNode;
+                            mapType = EMappingType.eGPSUserMappedType;
                             i = 3;
                             Log.SrvrLog("-Lng: {0} lat: {1}", lng, lat);
                         }

@@ -10,6 +10,7 @@ using Util;
 using Comm;
 using Prot;
 using Prot.Reports;
+using Prot.ServerObjs.Req;
 
 #endregion
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Comm;
 using Prot;
+using Prot.ServerObjs.Req;
 using Util;
 using Vendors;
 
@@ -557,7 +558,7 @@ namespace FenneTia
             {
                 if (WiFiListner.Connected == true)
                 {
-                    string assocAP = WiFiImpl.GetAssociatedMacAddr();
+                    byte[] assocAP = WiFiImpl.GetAssociatedMacAddr();
                     apInfo = Engine.APListMan.FindAPInList(assocAP);
                 }
 

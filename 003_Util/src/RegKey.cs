@@ -14,6 +14,11 @@ namespace Util
 		private string m_Path;
 		private bool m_Writable;
 		private bool m_Closed = false;
+		/// <summary>
+		/// Mono keeps one handle per key path in a process: a key one thread closes is gone for
+		/// another thread that has it open, so the open-act-close steps of all threads take turns.
+		/// </summary>
+		private static readonly object m_Lock = new object();
 
 		/// <summary>
 		/// The key the service shares with its clients: HKCU\Software\TelteRexSrv.
@@ -40,29 +45,35 @@ namespace Util
 
 		private object GetValue(string _Name)
 		{
-			RegistryKey key = Open(false);
-			if (key == null)
-				return null;
-			try
+			lock (m_Lock)
 			{
-				return key.GetValue(_Name);
-			}
-			finally
-			{
-				key.Close();
+				RegistryKey key = Open(false);
+				if (key == null)
+					return null;
+				try
+				{
+					return key.GetValue(_Name);
+				}
+				finally
+				{
+					key.Close();
+				}
 			}
 		}
 
 		private void SetValue(string _Name, object _Value, RegistryValueKind _Kind)
 		{
-			RegistryKey key = Open(true);
-			try
+			lock (m_Lock)
 			{
-				key.SetValue(_Name, _Value, _Kind);
-			}
-			finally
-			{
-				key.Close();
+				RegistryKey key = Open(true);
+				try
+				{
+					key.SetValue(_Name, _Value, _Kind);
+				}
+				finally
+				{
+					key.Close();
+				}
 			}
 		}
 
@@ -118,14 +129,17 @@ namespace Util
 
 		public void DeleteValue(string _Name)
 		{
-			RegistryKey key = Open(true);
-			try
+			lock (m_Lock)
 			{
-				key.DeleteValue(_Name, false);
-			}
-			finally
-			{
-				key.Close();
+				RegistryKey key = Open(true);
+				try
+				{
+					key.DeleteValue(_Name, false);
+				}
+				finally
+				{
+					key.Close();
+				}
 			}
 		}
 
