@@ -2,14 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using BelraBex;
+using Comm;
 using Microsoft.WindowsCE.Forms;
 using PelnoDor;
+using Prot.ServerObjs.Req;
 using SolleRio;
+using SolleRio.Resources;
 using TelterexControls;
 using TelterexControls.SPControls;
 using Util;
@@ -20,7 +24,7 @@ using Xunit;
 public class GuiTests : IDisposable
 {
 	[DllImport("coredll.dll")]
-	private static extern int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam);
+	internal static extern int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam);
 
 	/// <summary>
 	/// Answers the GUI's GUI_UP with its handle, as the service does, and keeps what it gets.
@@ -48,7 +52,12 @@ public class GuiTests : IDisposable
 	/// </summary>
 	public GuiTests()
 	{
-		Directory.CreateDirectory(m_Dir);
+		m_ElmeNix = StartElmeNix(m_Dir);
+	}
+
+	internal static Process StartElmeNix(string _Dir)
+	{
+		Directory.CreateDirectory(_Dir);
 		if (EulaForm.ShouldShow())
 		{
 			string gui = Globals.TelteRexPath("TelteRex.exe");
@@ -58,15 +67,17 @@ public class GuiTests : IDisposable
 			File.Delete(gui);
 		}
 		foreach (string f in new string[] { "ElmeNix.exe", "Util.dll" })
-			File.Copy(Globals.TelteRexPath(f), Path.Combine(m_Dir, f));
-		LauncherTests.Script(Path.Combine(m_Dir, "TelteRexSrv.exe"), "while [ -d \"" + m_Dir + "\" ]; do sleep 0.2; done");
-		m_ElmeNix = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(m_Dir, "ElmeNix.exe") + "\"") { UseShellExecute = false });
+			File.Copy(Globals.TelteRexPath(f), Path.Combine(_Dir, f));
+		LauncherTests.Script(Path.Combine(_Dir, "TelteRexSrv.exe"), "while [ -d \"" + _Dir + "\" ]; do sleep 0.2; done");
+		Process elmeNix = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(_Dir, "ElmeNix.exe") + "\"") { UseShellExecute = false });
 		for (int i = 0; i < 100 && BelraBexMan.IsProcRunning("ElmeNix.exe") == 0; i++)
 			Thread.Sleep(100);
+		return elmeNix;
 	}
 
 	public void Dispose()
 	{
+		EndGui();
 		m_Service.Dispose();
 		m_ElmeNix.Kill();
 		Directory.Delete(m_Dir, true);
@@ -81,7 +92,87 @@ public class GuiTests : IDisposable
 		return form;
 	}
 
-	private static void Pump(Func<bool> _Done, int _Ms = 5000)
+	/// <summary>
+	/// What the end of the GUI's process does for the last GUI opened: tells the service and ends
+	/// the window its messages come to.
+	/// </summary>
+	internal static void EndGui()
+	{
+		if (Listener != null)
+		{
+			ServiceNotifier.ClientHasQuit(true);
+			Listener.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// The window of the last GUI opened that the service's messages come to.
+	/// </summary>
+	internal static MessageWindow Listener
+	{
+		get { return (MessageWindow)typeof(BelraBexMan).GetProperty("ServiceListner", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null, null); }
+	}
+
+	/// <summary>
+	/// A message of the service as the GUI's window gets it.
+	/// </summary>
+	internal static void ToGui(EServiceMessages _Msg, IntPtr _WParam, long _LParam)
+	{
+		PostMessage(Listener.Hwnd, (uint)_Msg, _WParam, _LParam);
+	}
+
+	/// <summary>
+	/// Does _Act and lets the GUI run until it has opened a dialog for each answer: a string is
+	/// typed into the dialog's text box and confirmed, a DialogResult ends it. Returns the texts of
+	/// the message boxes.
+	/// </summary>
+	internal static List<string> Answer(Action _Act, params object[] _Answers)
+	{
+		List<string> texts = new List<string>();
+		Queue<object> answers = new Queue<object>(_Answers);
+		using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+		{
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(_F => _F.Modal && _F.DialogResult == DialogResult.None);
+				if (form == null || answers.Count == 0)
+					return;
+				FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (text != null)
+					texts.Add((string)text.GetValue(form));
+				object answer = answers.Dequeue();
+				if (answer is string)
+				{
+					Find<TextBox>(form).Text = (string)answer;
+					answer = DialogResult.OK;
+				}
+				form.DialogResult = (DialogResult)answer;
+			};
+			timer.Start();
+			_Act();
+			Pump(() => answers.Count == 0, 40000);
+		}
+		Assert.Empty(answers);
+		return texts;
+	}
+
+	/// <summary>
+	/// Selects the spot on the Spots tab, as a tap does.
+	/// </summary>
+	internal static void Select(string _SSID)
+	{
+		TelteRexFormLogic.TabCtl.SelectedIndex = (int)TelteRexFormLogic.TelteRexTabs.SpotsTab;
+		TelteRexFormLogic.APListView.FindFirstMatch(1, _SSID).Selected = true;
+		Pump(() => false, 300);
+	}
+
+	internal static MenuItem Item(Menu _Menu, string _Text)
+	{
+		return _Menu.MenuItems.Cast<MenuItem>().First(_Item => _Item.Text.StartsWith(_Text));
+	}
+
+	internal static void Pump(Func<bool> _Done, int _Ms = 5000)
 	{
 		for (DateTime end = DateTime.Now.AddMilliseconds(_Ms); !_Done() && DateTime.Now < end; Thread.Sleep(20))
 			Application.DoEvents();
@@ -90,7 +181,7 @@ public class GuiTests : IDisposable
 	/// <summary>
 	/// A click or a key as the control gets it from the user.
 	/// </summary>
-	private static void Raise(Control _Ctl, string _On, EventArgs _Args)
+	internal static void Raise(Control _Ctl, string _On, EventArgs _Args)
 	{
 		typeof(Control).GetMethod(_On, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_Ctl, new object[] { _Args });
 	}
@@ -98,14 +189,14 @@ public class GuiTests : IDisposable
 	/// <summary>
 	/// A key as the message loop hands it on: the dialog keys first, then the control's KeyDown.
 	/// </summary>
-	private static void Key(Control _Ctl, Keys _Key)
+	internal static void Key(Control _Ctl, Keys _Key)
 	{
 		System.Windows.Forms.Message m = System.Windows.Forms.Message.Create(_Ctl.Handle, 0x100, (IntPtr)_Key, IntPtr.Zero);
 		if (_Ctl.PreProcessControlMessage(ref m) != PreProcessControlState.MessageProcessed)
 			Raise(_Ctl, "OnKeyDown", new KeyEventArgs(_Key));
 	}
 
-	private static List<string> Texts(Menu _Menu)
+	internal static List<string> Texts(Menu _Menu)
 	{
 		List<string> texts = new List<string>();
 		foreach (MenuItem item in _Menu.MenuItems)
@@ -113,7 +204,7 @@ public class GuiTests : IDisposable
 		return texts;
 	}
 
-	private static T Find<T>(Control _Parent) where T : Control
+	internal static T Find<T>(Control _Parent) where T : Control
 	{
 		foreach (Control c in _Parent.Controls)
 		{
@@ -266,5 +357,143 @@ public class GuiTests : IDisposable
 		Assert.Equal(2, tabs.SelectedIndex);
 		Assert.Equal(1, changes);
 		Assert.Equal(new bool[] { false, false, true }, new bool[] { pages[0].Visible, pages[1].Visible, pages[2].Visible });
+	}
+
+	/// <summary>
+	/// Every row shows its spot's name and an icon of the list's images, and stands under the
+	/// category the vendor gives the spot.
+	/// </summary>
+	internal static void AssertRows(CategoryList _List)
+	{
+		foreach (ListViewItem row in _List.Items)
+		{
+			GUIAPInfo ap = row.Tag as GUIAPInfo;
+			if (ap != null)
+			{
+				Assert.Equal(ap.Name, row.SubItems[1].Text);
+				Assert.InRange(row.ImageIndex, 0, _List.SmallImageList.Images.Count - 1);
+				Assert.Equal(Vendors.Vendor.Current.CalcGuiCategory(ap), _List.GetPosition(row).Category);
+			}
+		}
+	}
+
+	private static APInfo Spot(string _Name, int _Rssi, string _Key)
+	{
+		APInfo ap = new APInfo();
+		ap.Name = _Name;
+		ap.MacAddr = new byte[] { 0x02, 0, 0, 0, 0, (byte)_Name[0] };
+		ap.Rssi = _Rssi;
+		ap.Locked = (_Key != null);
+		ap.Password = _Key;
+		return ap;
+	}
+
+	/// <summary>
+	/// The service's lists of scan _Scan, told to the GUI: Alpha (open, excellent), Charlie (open,
+	/// weak), Delta (locked, its key known, strong) and Bravo (locked) in the locked list.
+	/// </summary>
+	private static void ScanFile(int _Scan)
+	{
+		new RegKey().Set(Consts.Reg.WiFiState, 1);
+		TelteRexFormLogic.ShowStrongAP.Checked = false;
+		TelteRexFormLogic.ShowFreeAP.Checked = false;
+		SmartSerializer.Serialize(Globals.TelteRexDataPath("ConList" + _Scan), new APInfo[] { Spot("Alpha", -45, null), Spot("Charlie", -75, null), Spot("Delta", -55, "k") }, ESavingFlagAttribute.ZIP_SERIALIZACION);
+		SmartSerializer.Serialize(Globals.TelteRexDataPath("LockedList" + _Scan), new APInfo[] { Spot("Bravo", -70, string.Empty) }, ESavingFlagAttribute.ZIP_SERIALIZACION);
+		ToGui(EServiceMessages.TELTEREX_SERVICE_SCAN_UPDATED_MSG, IntPtr.Zero, _Scan);
+		Pump(() => !File.Exists(Globals.TelteRexDataPath("LockedList" + _Scan)) && TelteRexFormLogic.APListView.Count > 0);
+	}
+
+	private static string Names()
+	{
+		return string.Join(",", TelteRexFormLogic.APListView.Items.Cast<ListViewItem>().Where(_Row => _Row.Tag is GUIAPInfo).Select(_Row => _Row.SubItems[1].Text));
+	}
+
+	/// <summary>
+	/// Options > Sort By or Show Only > the item that starts with _Text.
+	/// </summary>
+	private static void Options(WelriNiaFrm _Form, string _Menu, string _Text)
+	{
+		Item(Item(_Form.Menu.MenuItems[1], _Menu), _Text).PerformClick();
+	}
+
+	[Fact]
+	public void SpotsList_FromAScanFile_FilteredAndSorted_AndTheChoiceKeptInTheOptions()
+	{
+		using (WelriNiaFrm form = Open())
+		{
+			ScanFile(7);
+			Assert.False(File.Exists(Globals.TelteRexDataPath("ConList7")));
+			AssertRows(TelteRexFormLogic.APListView);
+			Select("Bravo");
+			Assert.Equal(3, TelteRexFormLogic.APListView.GetPosition(TelteRexFormLogic.APListView.SelectedItem).Category);
+
+			Options(form, "Sort By", Strings.Name);
+			string order = Names();
+			Assert.Equal(Item(Item(form.Menu.MenuItems[1], "Sort By"), Strings.Name).Text.EndsWith(Strings.Asc) ? "Alpha,Charlie,Delta,Bravo" : "Delta,Charlie,Alpha,Bravo", order);
+			Options(form, "Sort By", Strings.Name);
+			Assert.Equal(string.Join(",", order.Split(',').Take(3).Reverse()) + ",Bravo", Names());
+			Assert.Equal("Bravo", TelteRexFormLogic.SpotsTab.SelectedAP.Name);
+			Options(form, "Sort By", Strings.Quality);
+			Assert.Equal("Alpha,Delta,Charlie,Bravo", Names());
+			Assert.EndsWith(Strings.Desc, Item(Item(form.Menu.MenuItems[1], "Sort By"), Strings.Quality).Text);
+
+			Options(form, "Show Only", "Strong");
+			Assert.Equal("Alpha,Delta", Names());
+			Options(form, "Show Only", "Strong");
+			Options(form, "Show Only", "Free");
+			Assert.Equal("Alpha,Charlie", Names());
+
+			// A change of the options saves them, the sort and the filter with them.
+			Raise(Find<OptionsTab>(form).CheckBoxLst[4], "OnClick", EventArgs.Empty);
+			Raise(Find<OptionsTab>(form).CheckBoxLst[4], "OnClick", EventArgs.Empty);
+		}
+		using (WelriNiaFrm form = Open())
+		{
+			Assert.True(TelteRexFormLogic.ShowFreeAP.Checked);
+			Assert.False(TelteRexFormLogic.ShowStrongAP.Checked);
+			TelteRexFormLogic.TabCtl.SelectedIndex = (int)TelteRexFormLogic.TelteRexTabs.SpotsTab;
+			MenuItem quality = Item(Item(form.Menu.MenuItems[1], "Sort By"), Strings.Quality);
+			Assert.True(quality.Checked);
+			Assert.Equal(Strings.Quality + Strings.Desc, quality.Text);
+			TelteRexFormLogic.ShowFreeAP.PerformClick();
+			Raise(Find<OptionsTab>(form).CheckBoxLst[4], "OnClick", EventArgs.Empty);
+			Raise(Find<OptionsTab>(form).CheckBoxLst[4], "OnClick", EventArgs.Empty);
+		}
+	}
+
+	[Fact]
+	public void Connect_AsksToTurnWiFiOnFirst_AndALockedSpotsKey_RefusesAnEmptyOne_ConnectsAnOpenOne()
+	{
+		using (WelriNiaFrm form = Open())
+		{
+			ScanFile(8);
+			MenuItem connect = TelteRexFormLogic.MenuItmConnectAP;
+			Func<int> sent = () => m_Service.Msgs.FindAll(_M => _M == (int)EClientMessages.TELTEREX_CLIENT_MANUAL_CONNECT_MSG).Count;
+			RegKey reg = new RegKey();
+
+			Select("Charlie");
+			reg.Set(Consts.Reg.WiFiState, 0);
+			Assert.Equal(new string[] { Strings.TurnWiFiOn }, Answer(connect.PerformClick, DialogResult.No));
+			Answer(connect.PerformClick, DialogResult.Yes);
+			Pump(() => sent() == 1);
+			Assert.True(m_Service.Msgs.IndexOf((int)EClientMessages.TELTEREX_CLIENT_TURN_WIFI_ON_MSG) < m_Service.Msgs.IndexOf((int)EClientMessages.TELTEREX_CLIENT_MANUAL_CONNECT_MSG));
+			Assert.Equal("02-00-00-00-00-43", reg.GetStr(Consts.Reg.MacAddrToCon));
+			Assert.Equal(string.Empty, reg.GetStr(Consts.Reg.PasswordToCon));
+
+			reg.Set(Consts.Reg.WiFiState, 1);
+			Select("Bravo");
+			Answer(connect.PerformClick, DialogResult.Cancel);
+			Assert.Equal(new string[] { Strings.EmptyPassword }, Answer(connect.PerformClick, string.Empty, DialogResult.OK));
+			Pump(() => false, 300);
+			Assert.Equal(1, sent());
+			Answer(connect.PerformClick, "key");
+			Pump(() => sent() == 2);
+			Assert.Equal("key", reg.GetStr(Consts.Reg.PasswordToCon));
+
+			Select("Alpha");
+			connect.PerformClick();
+			Pump(() => sent() == 3);
+			Assert.Equal(string.Empty, reg.GetStr(Consts.Reg.PasswordToCon));
+		}
 	}
 }

@@ -331,8 +331,10 @@ namespace FenneTia
         /// <summary>
         /// Both lists are sorted even when updates are held or no GUI is attached, so readers of
         /// ConnectList always see sorted order. The scan number goes up only when clients are
-        /// actually notified, and each snapshot file name carries that number.
+        /// actually notified, and each snapshot file name carries that number. Callers on other
+        /// threads (a client joining, a scan) take turns, so no number is sent twice.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public void NotifyGUIScanUpdate()
         {
             try

@@ -62,6 +62,7 @@ namespace FenneTia
             m_Quitting = true;
             ClientNotifier.ServiceTerminated();
             Cmm.StopLogic();
+            WiFiOnLogic.EndPrevThread();
             ServerRes.Stop();
             APListMan.Stop();
             ClientNotifier.Stop();

@@ -723,6 +723,20 @@ namespace FenneTia
             }
             WiFiOnLogic.m_prevThread = thread;
         }
+
+        /// <summary>
+        /// Ends the stopped thread as the next one would (prepareThread): when the service quits,
+        /// nothing it does may outlive the parts Engine.Quit stops after it.
+        /// </summary>
+        internal static void EndPrevThread()
+        {
+            Thread thread = m_prevThread;
+            if (thread != null)
+            {
+                Globals.AbortThread(thread);
+                thread.Join();
+            }
+        }
         #endregion
 
         public static bool AutoMode

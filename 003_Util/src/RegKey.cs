@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading;
 using Microsoft.Win32;
 
 namespace Util
@@ -19,6 +21,30 @@ namespace Util
 		/// another thread that has it open, so the open-act-close steps of all threads take turns.
 		/// </summary>
 		private static readonly object m_Lock = new object();
+
+		/// <summary>
+		/// Mono rewrites a key's file in place when a changed key closes: another process reading
+		/// it then finds no values, and two writers lose each other's. A lock on a file beside
+		/// the registry makes the steps of all processes take turns; disposing it unlocks.
+		/// </summary>
+		private static FileStream LockProcesses()
+		{
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
+			Directory.CreateDirectory(folder);
+			FileStream lck = new FileStream(Path.Combine(folder, "registry.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+			while (true)
+			{
+				try
+				{
+					lck.Lock(0, 1);
+					return lck;
+				}
+				catch (IOException)
+				{
+					Thread.Sleep(1);
+				}
+			}
+		}
 
 		/// <summary>
 		/// The key the service shares with its clients: HKCU\Software\TelteRexSrv.
@@ -46,6 +72,7 @@ namespace Util
 		private object GetValue(string _Name)
 		{
 			lock (m_Lock)
+			using (LockProcesses())
 			{
 				RegistryKey key = Open(false);
 				if (key == null)
@@ -64,6 +91,7 @@ namespace Util
 		private void SetValue(string _Name, object _Value, RegistryValueKind _Kind)
 		{
 			lock (m_Lock)
+			using (LockProcesses())
 			{
 				RegistryKey key = Open(true);
 				try
@@ -130,6 +158,7 @@ namespace Util
 		public void DeleteValue(string _Name)
 		{
 			lock (m_Lock)
+			using (LockProcesses())
 			{
 				RegistryKey key = Open(true);
 				try

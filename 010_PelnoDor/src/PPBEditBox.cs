@@ -185,6 +185,7 @@ namespace PelnoDor
             this.Controls.Add(this.EditTextBox);
             this.Controls.Add(this.PassLabel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.KeyPreview = true;
             this.Location = new System.Drawing.Point(0, 0);
             this.MinimizeBox = false;

@@ -285,6 +285,7 @@ namespace PelnoDor
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.AutoScroll = true;
             this.ClientSize = new System.Drawing.Size(240, 268);
+            this.KeyPreview = true;
             this.Controls.Add(this.m_PnlAllContainer);
             this.Menu = this.m_mainMenuTelteRex;
             this.Name = "WelriNiaFrm";

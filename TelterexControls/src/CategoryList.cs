@@ -58,6 +58,7 @@ namespace TelterexControls
         private List<Category> m_Categories = new List<Category>();
         private PictureBox m_PicBoxHeader = new PictureBox();
         private TransparentLabel m_LblHeaderTxt = new TransparentLabel();
+        private bool m_Clearing = false;
 
         public CategoryList()
         {
@@ -98,6 +99,7 @@ namespace TelterexControls
         /// </summary>
         public new void Clear()
         {
+            m_Clearing = true;
             foreach (Category cat in m_Categories)
             {
                 foreach (ListViewItem item in cat.m_Items)
@@ -105,6 +107,19 @@ namespace TelterexControls
                     Items.Remove(item);
                 }
                 cat.m_Items.Clear();
+            }
+            m_Clearing = false;
+        }
+
+        /// <summary>
+        /// Taking the rows out tells of no change of selection, as on the device, so the owner
+        /// can put the selected row back.
+        /// </summary>
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            if (!m_Clearing)
+            {
+                base.OnSelectedIndexChanged(e);
             }
         }
 

@@ -75,7 +75,8 @@ namespace SolleRio
         private Bitmap m_HomeTabIcon;
         private Bitmap m_SpotsTabIcon;
         private Bitmap m_OptionsTabIcon;
-        private AutoResetEvent m_ScanUpdateEvent;
+        // One event for the thread's life: a scan told while it reads keeps it set for the next pass.
+        private AutoResetEvent m_ScanUpdateEvent = new AutoResetEvent(false);
         private static IDialogFactory m_DlgFactory;
 
         private static TelteRexFormLogic m_UnqInst;
@@ -448,9 +449,7 @@ namespace SolleRio
 
                 // Allow delegation of ScaUpd handling to readthread only on precise need.
                 // --------------------------
-                m_ScanUpdateEvent = new AutoResetEvent(false);
                 m_ScanUpdateEvent.WaitOne();
-                m_ScanUpdateEvent = null;
                 // --------------------------
 
                 int scaNum = -2;
@@ -918,7 +917,7 @@ namespace SolleRio
             {
                 // The prompt is shown only while the form has focus and no other notice is
                 // showing.
-                if (!m_NotifMsgShown && RunTimeForm.Focused)
+                if (!m_NotifMsgShown && RunTimeForm.ContainsFocus)
                 {
                     m_NotifMsgShown = true;
                     if (MsgBox.Que("Unable to find Wi-Fi connection. Turn Wi-Fi off?"))
