@@ -145,11 +145,6 @@ namespace Util
 			Write("GUI", _Force, _Format, _Args);
 		}
 
-		public static void GUILog(LogSection _Section, string _Text)
-		{
-			Write("GUI", false, "{0}: {1}", new object[] { _Section, _Text });
-		}
-
 		public static void SrvrLog(string _Format, params object[] _Args)
 		{
 			Write("Srvr", false, _Format, _Args);
@@ -158,11 +153,6 @@ namespace Util
 		public static void SrvrLog(bool _Force, string _Format, params object[] _Args)
 		{
 			Write("Srvr", _Force, _Format, _Args);
-		}
-
-		public static void SrvrLog(LogSection _Section, string _Text)
-		{
-			Write("Srvr", false, "{0}: {1}", new object[] { _Section, _Text });
 		}
 
 		/// <summary>

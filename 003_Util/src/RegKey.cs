@@ -69,40 +69,36 @@ namespace Util
 			return m_Root.OpenSubKey(m_Path, false);
 		}
 
-		private object GetValue(string _Name)
+		/// <summary>
+		/// Opens the real key, hands it to _Action (null when a key opened for reading is missing)
+		/// and closes it, while no other thread or process acts on the registry.
+		/// </summary>
+		private object Act(bool _ForWrite, Func<RegistryKey, object> _Action)
 		{
 			lock (m_Lock)
 			using (LockProcesses())
 			{
-				RegistryKey key = Open(false);
-				if (key == null)
-					return null;
+				RegistryKey key = Open(_ForWrite);
 				try
 				{
-					return key.GetValue(_Name);
+					return _Action(key);
 				}
 				finally
 				{
-					key.Close();
+					if (key != null)
+						key.Close();
 				}
 			}
 		}
 
+		private object GetValue(string _Name)
+		{
+			return Act(false, delegate(RegistryKey _Key) { return _Key == null ? null : _Key.GetValue(_Name); });
+		}
+
 		private void SetValue(string _Name, object _Value, RegistryValueKind _Kind)
 		{
-			lock (m_Lock)
-			using (LockProcesses())
-			{
-				RegistryKey key = Open(true);
-				try
-				{
-					key.SetValue(_Name, _Value, _Kind);
-				}
-				finally
-				{
-					key.Close();
-				}
-			}
+			Act(true, delegate(RegistryKey _Key) { _Key.SetValue(_Name, _Value, _Kind); return null; });
 		}
 
 		public void Set(string _Name, string _Value)
@@ -157,19 +153,7 @@ namespace Util
 
 		public void DeleteValue(string _Name)
 		{
-			lock (m_Lock)
-			using (LockProcesses())
-			{
-				RegistryKey key = Open(true);
-				try
-				{
-					key.DeleteValue(_Name, false);
-				}
-				finally
-				{
-					key.Close();
-				}
-			}
+			Act(true, delegate(RegistryKey _Key) { _Key.DeleteValue(_Name, false); return null; });
 		}
 
 		public void Close()

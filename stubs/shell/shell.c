@@ -14,12 +14,20 @@
 #include <unistd.h>
 #include <sys/stat.h>
 
+/* The C library's access. */
+static int real_access(const char *path, int mode)
+{
+    static int (*real)(const char *, int);
+    if (real == NULL)
+        real = (int (*)(const char *, int))dlsym(RTLD_NEXT, "access");
+    return real(path, mode);
+}
+
 /* The document or URL a path names, or NULL when the path is a program or nothing the shell opens.
    Mono looks for a URL under the current folder and PATH, so the URL starts after the last '/'
    before its "://". */
 static const char *document(const char *path)
 {
-    static int (*real_access)(const char *, int);
     const char *url = strstr(path, "://");
     struct stat st;
     if (getenv("SHELL_OPENER") == NULL)
@@ -29,8 +37,6 @@ static const char *document(const char *path)
             url--;
         return url;
     }
-    if (real_access == NULL)
-        real_access = (int (*)(const char *, int))dlsym(RTLD_NEXT, "access");
     if (stat(path, &st) == 0 && S_ISREG(st.st_mode) && real_access(path, X_OK) != 0)
         return path;
     return NULL;
@@ -38,11 +44,7 @@ static const char *document(const char *path)
 
 int access(const char *path, int mode)
 {
-    static int (*real)(const char *, int);
-    int r;
-    if (real == NULL)
-        real = (int (*)(const char *, int))dlsym(RTLD_NEXT, "access");
-    r = real(path, mode);
+    int r = real_access(path, mode);
     if (r != 0 && (mode & X_OK) && document(path) != NULL)
         return 0;
     return r;
