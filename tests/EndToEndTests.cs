@@ -146,13 +146,6 @@ public class EndToEndTests : IClassFixture<ServiceProcess>, IDisposable
 		Assert.NotNull(m_Home.m_picBoxSignal.Image);
 		Assert.Equal(Strings.TurnOffWifi, TelteRexFormLogic.MenuItmWiFiOnOff.Text);
 		Assert.Equal(Strings.AutoManualM, TelteRexFormLogic.MenuItmAutoManual.Text);
-
-		string[] letters = { "R", "L", "T" };
-		for (int i = 0; i < 3; i++)
-		{
-			GuiTests.ToGui(GuiMsg.TELTEREX_SERVICE_CLIENT_REG_RES_MSG + i, IntPtr.Zero, 1);
-			Until(() => m_Home.LabelServerEvnts.Text == letters[i]);
-		}
 	}
 
 	[Fact]
@@ -166,16 +159,6 @@ public class EndToEndTests : IClassFixture<ServiceProcess>, IDisposable
 		Until(() => Reg(Consts.Reg.AutuMode) == "0" && TelteRexFormLogic.MenuItmAutoManual.Text == Strings.AutoManualA);
 		TelteRexFormLogic.MenuItmAutoManual.PerformClick();
 		Until(() => Reg(Consts.Reg.AutuMode) == "1" && m_Home.m_labelStatus.Text == "Connected to:");
-
-		// Each status as the service tells it, of the SSID the service wrote.
-		GuiMsg[] msgs = { GuiMsg.TELTEREX_SERVICE_TRYING_TO_CONNECT_MSG, GuiMsg.TELTEREX_SERVICE_WIFI_ASSOCIATE_MSG,
-			GuiMsg.TELTEREX_SERVICE_VERIFYING_AP_MSG, GuiMsg.TELTEREX_SERVICE_WIFI_CONNECT_MSG, GuiMsg.TELTEREX_SERVICE_WIFI_DISCONNECT_MSG };
-		string[] states = { Strings.TryingToConnect, Strings.Associated, Strings.Verifying, "Connected to:", Strings.Disconnected };
-		for (int i = 0; i < msgs.Length; i++)
-		{
-			GuiTests.ToGui(msgs[i], IntPtr.Zero, 0);
-			Until(() => m_Home.m_labelStatus.Text == states[i]);
-		}
 	}
 
 	[Fact]

@@ -461,6 +461,38 @@ public class GuiTests : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// Each status the service tells, of the SSID it wrote, and each server result, shown on the
+	/// Home tab; here no live service talks to the GUI in between (the service's own messages are
+	/// checked by EndToEndTests).
+	/// </summary>
+	[Fact]
+	public void Home_EachStatusAndServerResultOfTheServiceShowsItsOwnText()
+	{
+		using (WelriNiaFrm form = Open())
+		{
+			ScanFile(9);
+			RegKey reg = new RegKey();
+			reg.Set(Consts.Reg.AutuMode, 1);
+			reg.Set(Consts.Reg.SSID, "Alpha");
+			HomeTab home = Find<HomeTab>(form);
+			EServiceMessages[] msgs = { EServiceMessages.TELTEREX_SERVICE_TRYING_TO_CONNECT_MSG, EServiceMessages.TELTEREX_SERVICE_WIFI_ASSOCIATE_MSG,
+				EServiceMessages.TELTEREX_SERVICE_VERIFYING_AP_MSG, EServiceMessages.TELTEREX_SERVICE_WIFI_CONNECT_MSG, EServiceMessages.TELTEREX_SERVICE_WIFI_DISCONNECT_MSG,
+				EServiceMessages.TELTEREX_SERVICE_CLIENT_REG_RES_MSG, EServiceMessages.TELTEREX_SERVICE_LOGIN_RES_MSG, EServiceMessages.TELTEREX_SERVICE_TOPLOGY_RES_MSG };
+			string[] texts = { Strings.TryingToConnect, Strings.Associated, Strings.Verifying, "Connected to:", Strings.Disconnected, "R", "L", "T" };
+			for (int i = 0; i < msgs.Length; i++)
+			{
+				Label label = (i < 5) ? home.m_labelStatus : home.LabelServerEvnts;
+				ToGui(msgs[i], IntPtr.Zero, 1);
+				Pump(() => label.Text == texts[i]);
+				Assert.Equal(texts[i], label.Text);
+				if (i < 4)
+					Assert.Equal("Alpha", home.m_labelSSID.Text);
+			}
+			reg.DeleteValue(Consts.Reg.SSID);
+		}
+	}
+
 	[Fact]
 	public void Connect_AsksToTurnWiFiOnFirst_AndALockedSpotsKey_RefusesAnEmptyOne_ConnectsAnOpenOne()
 	{
