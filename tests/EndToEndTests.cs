@@ -151,14 +151,16 @@ public class EndToEndTests : IClassFixture<ServiceProcess>, IDisposable
 	[Fact]
 	public void Home_WiFiAndModeByButtonAndMenu_StatusFollowsTheService()
 	{
-		GuiTests.Raise(m_Home.m_WiFiOnOffBtn, "OnClick", EventArgs.Empty);
-		Until(() => Reg(Consts.Reg.WiFiState) == "0" && m_Home.m_labelStatus.Text == Strings.WiFiIsOff);
-		TelteRexFormLogic.MenuItmWiFiOnOff.PerformClick();
-		Until(() => Reg(Consts.Reg.WiFiState) == "1" && TelteRexFormLogic.MenuItmWiFiOnOff.Text == Strings.TurnOffWifi);
+		// The mode first: the GUI applies the mode of the registry when the service's WIFI_ON
+		// reaches it, which may be after a later click.
 		GuiTests.Raise(m_Home.m_AutoManualBtn, "OnClick", EventArgs.Empty);
 		Until(() => Reg(Consts.Reg.AutuMode) == "0" && TelteRexFormLogic.MenuItmAutoManual.Text == Strings.AutoManualA);
 		TelteRexFormLogic.MenuItmAutoManual.PerformClick();
 		Until(() => Reg(Consts.Reg.AutuMode) == "1" && m_Home.m_labelStatus.Text == "Connected to:");
+		GuiTests.Raise(m_Home.m_WiFiOnOffBtn, "OnClick", EventArgs.Empty);
+		Until(() => Reg(Consts.Reg.WiFiState) == "0" && m_Home.m_labelStatus.Text == Strings.WiFiIsOff);
+		TelteRexFormLogic.MenuItmWiFiOnOff.PerformClick();
+		Until(() => Reg(Consts.Reg.WiFiState) == "1" && TelteRexFormLogic.MenuItmWiFiOnOff.Text == Strings.TurnOffWifi);
 	}
 
 	[Fact]
