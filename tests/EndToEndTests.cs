@@ -113,18 +113,23 @@ public class EndToEndTests : IClassFixture<ServiceProcess>, IDisposable
 		return new RegKey().GetStr(_Name);
 	}
 
+	/// <summary>
+	/// _Cond held once: the live service may change what it reads again at any time.
+	/// </summary>
 	private static void Until(Func<bool> _Cond)
 	{
-		GuiTests.Pump(_Cond, 20000);
-		Assert.True(_Cond());
+		bool met = false;
+		GuiTests.Pump(() => met = _Cond(), 20000);
+		Assert.True(met);
 	}
 
 	/// <summary>
-	/// The service told its clients it is connected to _SSID.
+	/// The service told its clients it is connected to _SSID. The SSID is read first: the service
+	/// writes a new SSID just before the status that replaces WIFI_CONNECT.
 	/// </summary>
 	private void Connected(string _SSID)
 	{
-		Until(() => Reg(Consts.Reg.ServiceLatestMsg) == "10009" && Reg(Consts.Reg.SSID) == _SSID);
+		Until(() => Reg(Consts.Reg.SSID) == _SSID && Reg(Consts.Reg.ServiceLatestMsg) == "10009");
 	}
 
 	/// <summary>

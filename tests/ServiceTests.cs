@@ -205,13 +205,14 @@ public class ServiceFixture : IDisposable
 	}
 
 	/// <summary>
-	/// Waits up to 15 s for _Cond.
+	/// Waits up to 15 s for _Cond to hold once.
 	/// </summary>
 	public static void Until(Func<bool> _Cond)
 	{
-		for (int i = 0; (i < 150) && !_Cond(); i++)
+		bool met;
+		for (int i = 0; !(met = _Cond()) && (i < 150); i++)
 			Thread.Sleep(100);
-		Assert.True(_Cond());
+		Assert.True(met);
 	}
 
 	public void Dispose()
