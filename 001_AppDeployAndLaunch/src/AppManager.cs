@@ -39,7 +39,7 @@ namespace AppDeployAndLaunch {
 
          /// <summary>
          /// Order of attempts: an existing exe, then the cab for this model, then the download URL.
-         /// All exceptions are swallowed.
+         /// Errors are shown in a message box and return false.
          /// </summary>
          public bool Activate(string _FileName ) {
             bool _Ret = false;
@@ -66,9 +66,10 @@ namespace AppDeployAndLaunch {
                         DownloadUrl(_AppData.DownlodUrls);
                     }
                 }
+                _Ret = true;
 
             } catch (Exception ex) {
-                ex.ToString();
+                MessageBox(IntPtr.Zero, string.Format("Err in {0}, err={1}", _FileName, ex.ToString()), "AppDeploy", (int)0);
             }
 
             return _Ret;

@@ -23,9 +23,9 @@ namespace FenneTia
         public static IntPtr HWND_BROADCAST = new IntPtr(0xFFFF);
 
         [DllImport("coredll.dll")]
-        private static extern int SendMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam);     
+        private static extern int SendMessage(IntPtr HWND, uint Msg, IntPtr wParam, IntPtr lParam);     
         [DllImport("coredll.dll")]
-        private static extern int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam); 
+        private static extern int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, IntPtr lParam); 
 
         private RegKey      m_Regkey;
         private ArrayList   m_Clients;
@@ -84,7 +84,7 @@ namespace FenneTia
 
         internal void NotifyClientsOfService()
         {
-            PostMessage(HWND_BROADCAST, (uint)EServiceMessages.TELTEREX_SERVICE_UP_MSG, (IntPtr)Engine.ClientListner.Hwnd, 0);
+            PostMessage(HWND_BROADCAST, (uint)EServiceMessages.TELTEREX_SERVICE_UP_MSG, (IntPtr)Engine.ClientListner.Hwnd, IntPtr.Zero);
         }
 
         private void NotifyClients(EServiceMessages _EServiceMessages) 
@@ -104,7 +104,7 @@ namespace FenneTia
                         Log.EngineLog("Sending {0}, param={1}", _EServiceMessages, _lParam);
                     foreach (IntPtr clientHwnd in m_Clients) 
                     {
-                        PostMessage(clientHwnd, (uint)_EServiceMessages, IntPtr.Zero, _lParam);
+                        PostMessage(clientHwnd, (uint)_EServiceMessages, IntPtr.Zero, (IntPtr)_lParam);
                     }
                 }
             } 
@@ -133,7 +133,7 @@ namespace FenneTia
                         if (_SendMyHwnd) 
                         {
                             PostMessage(_ClientHwnd, (uint)EServiceMessages.TELTEREX_SERVICE_HWND_MSG, 
-                                (IntPtr)Engine.ClientListner.Hwnd, 0);
+                                (IntPtr)Engine.ClientListner.Hwnd, IntPtr.Zero);
                         }
                         m_Clients.Add(_ClientHwnd);
                     }

@@ -54,6 +54,7 @@ namespace ElmeNix
                     }
 
                     p.WaitForExit();
+                    p.Dispose();
                     t2 = System.DateTime.Now;
                     elapsed = t2 - t1;
                 } while (elapsed.Minutes != 0 || elapsed.Hours != 0);

@@ -25,13 +25,13 @@ namespace BelraBex
 
         // we need to import these funcs manualy since there're not defined in the .NET CF
         [DllImport("coredll.dll")]
-        internal static extern int SendMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam);
+        internal static extern int SendMessage(IntPtr HWND, uint Msg, IntPtr wParam, IntPtr lParam);
         /// <summary>
         /// PostMessage queues the message and returns at once, so none of the commands below wait
         /// for the service to act on them.
         /// </summary>
         [DllImport("coredll.dll")]
-        internal static extern int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam);
+        internal static extern int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
         /// Broadcasts that this client is up and passes the listener window handle in wParam, so
@@ -43,9 +43,9 @@ namespace BelraBex
             // BelraBexMan.ServiceListner must already be created; Start creates it just before
             // calling this.
             if (isGUI)
-                PostMessage(HWND_BROADCAST, (uint)EClientMessages.TELTEREX_CLIENT_GUI_UP_MSG, BelraBexMan.ServiceListner.Hwnd, 0);
+                PostMessage(HWND_BROADCAST, (uint)EClientMessages.TELTEREX_CLIENT_GUI_UP_MSG, BelraBexMan.ServiceListner.Hwnd, IntPtr.Zero);
             else
-                PostMessage(HWND_BROADCAST, (uint)EClientMessages.TELTEREX_CLIENT_UP_MSG, BelraBexMan.ServiceListner.Hwnd, 0);
+                PostMessage(HWND_BROADCAST, (uint)EClientMessages.TELTEREX_CLIENT_UP_MSG, BelraBexMan.ServiceListner.Hwnd, IntPtr.Zero);
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace BelraBex
             // The nested if binds both branches to _SendMyHwnd; with false nothing is posted.
             if (_SendMyHwnd)
                 if (isGUI)
-                    PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_GUI_HWND_MSG, BelraBexMan.ServiceListner.Hwnd, 0);
+                    PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_GUI_HWND_MSG, BelraBexMan.ServiceListner.Hwnd, IntPtr.Zero);
                 else
-                    PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_HWND_MSG, BelraBexMan.ServiceListner.Hwnd, 0);
+                    PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_HWND_MSG, BelraBexMan.ServiceListner.Hwnd, IntPtr.Zero);
         }
 
         public static void TurnWiFiOn()
@@ -114,9 +114,9 @@ namespace BelraBex
         public static void ClientHasQuit(bool isGUI)
         {
             if (isGUI)
-                PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_QUIT_GUI_CLIENT_MSG, BelraBexMan.ServiceListner.Hwnd, 0);
+                PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_QUIT_GUI_CLIENT_MSG, BelraBexMan.ServiceListner.Hwnd, IntPtr.Zero);
             else
-                PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_QUIT_CLIENT_MSG, BelraBexMan.ServiceListner.Hwnd, 0);
+                PostMessage(m_ServiceHWND, (uint)EClientMessages.TELTEREX_CLIENT_QUIT_CLIENT_MSG, BelraBexMan.ServiceListner.Hwnd, IntPtr.Zero);
         }
 
 
@@ -155,7 +155,7 @@ namespace BelraBex
         /// </summary>
         public static void NotifyService(BelraBex.EClientMessages _ClientMessage)
         {
-            PostMessage(m_ServiceHWND, (uint)_ClientMessage, IntPtr.Zero, 0);
+            PostMessage(m_ServiceHWND, (uint)_ClientMessage, IntPtr.Zero, IntPtr.Zero);
         }
 
 
@@ -541,11 +541,12 @@ namespace BelraBex
         }
 
         /// <summary>
-        /// Closes only the registry key; the listener window and the service are left as they are.
+        /// Closes the registry keys and the listener window; the service is left as it is.
         /// </summary>
         public static void Stop()
         {
             ServiceQuery.Dispose();
+            m_ServiceListner.UnregisterClient();
         }
 
         internal static ServiceListner ServiceListner
@@ -588,6 +589,16 @@ namespace BelraBex
             
             m_WiFiEvents = _WiFiEvents;
             m_Regkey = new RegKey(Registry.CurrentUser, "Software\\TelteRexSrv", true);
+        }
+
+        /// <summary>
+        /// Closes the window, so no message reaches WndProc any more, then the key RegisterClient
+        /// opened.
+        /// </summary>
+        public void UnregisterClient()
+        {
+            Dispose();
+            m_Regkey.Close();
         }
 
       

@@ -159,7 +159,7 @@ static void send_one(int sock, uint16_t port, uint32_t msg, int64_t wparam, int6
     sendto(sock, d, sizeof d, 0, (struct sockaddr *)&to, sizeof to);
 }
 
-int PostMessage(intptr_t hwnd, uint32_t msg, intptr_t wparam, int64_t lparam)
+int PostMessage(intptr_t hwnd, uint32_t msg, intptr_t wparam, intptr_t lparam)
 {
     int sock;
     if (hwnd <= 0 || hwnd > 0xFFFF)
@@ -189,7 +189,7 @@ int PostMessage(intptr_t hwnd, uint32_t msg, intptr_t wparam, int64_t lparam)
 }
 
 /* The stand-in has no synchronous delivery: the message is posted and 0 returned. */
-int SendMessage(intptr_t hwnd, uint32_t msg, intptr_t wparam, int64_t lparam)
+int SendMessage(intptr_t hwnd, uint32_t msg, intptr_t wparam, intptr_t lparam)
 {
     PostMessage(hwnd, msg, wparam, lparam);
     return 0;
