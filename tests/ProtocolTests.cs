@@ -78,11 +78,13 @@ public class ProtocolTests
 			Assert.Equal(40, ReqRegister.GetUniqueDeviceID().Length);
 			Assert.Equal((EClientFlags)0, reg.Flags & EClientFlags.NoApsAroundOrWiFiOff);
 
+			Prot.Profs.User.CurrUserName = "Zoë";
 			LoginServiceRequest login = new LoginServiceRequest();
 			login.SrvcHeader.Prepare();
 			login.PrepareReq();
 			Assert.Equal(CafeMac, login.Req.MacAddr.Value);
 			Assert.Equal("CafeFree\0", Encoding.ASCII.GetString(login.Req.SsId.Value));
+			Assert.Equal(Encoding.UTF8.GetBytes("Zoë\0"), login.Req.UserName);
 
 			ReqConnect con = new ReqConnect();
 			con.PrepareReq();
@@ -103,6 +105,7 @@ public class ProtocolTests
 		finally
 		{
 			Directory.Delete(linkDir, true);
+			Prot.Profs.User.CurrUserName = BaseParams.InitCfg.GuestUserName;
 			CCMP_IE_ConnectionReport.ApFinder = null;
 			TopologyServiceRequestV2.TplgyMngr = null;
 			TopologyServiceRequestV2.CommCacheUpdtr = null;
@@ -203,6 +206,9 @@ public class ProtocolTests
 		Assert.Equal("00-1A-2B-3C-4D-5E", plain.ToString());
 		Assert.True(new CT_MacAddr(new byte[] { 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E, 0, 0 }).Equals(mac));
 		Assert.False(dashed.Equals(new CT_MacAddr("00-1A-2B-3C-4D-5F")));
+		// Equal addresses hash alike, as keys of a dictionary must.
+		Assert.Equal(dashed.GetHashCode(), plain.GetHashCode());
+		Assert.Equal(new CT_IPAddr(new byte[] { 127, 0, 0, 1 }).GetHashCode(), new CT_IPAddr(new byte[] { 127, 0, 0, 1 }).GetHashCode());
 	}
 
 	[Fact]

@@ -184,10 +184,11 @@ namespace Util
                     Log.GUILog("!*Couldnt del:{0} will try renaming,err:{1}", _FileName, e.Message);
                     // Rename
                     string strRenamed = _FileName + "REN";
+                    deleted = false;
                     
                     if (DeleteFile(strRenamed))
                     {
-                        deleted = NativeMethods.MoveFile(_FileName, Path.GetFileName(strRenamed)); 
+                        deleted = NativeMethods.MoveFile(_FileName, strRenamed); 
                     }
                     Log.EngineLog("*{0}* that renamed to:{1}", deleted, strRenamed);
                     Log.GUILog("*{0}* that renamed to:{1}", deleted, strRenamed);
@@ -345,7 +346,7 @@ namespace Util
         /// <returns>Byte array filled with the raw string and a 0</returns>
         public static byte[] Cnvrt2SrvrEncoding(string txt)
         {
-            return Encoding.ASCII.GetBytes( txt + '\0');
+            return Encoding.UTF8.GetBytes( txt + '\0');
         }
 
         /// <summary>
@@ -372,7 +373,7 @@ namespace Util
             {
                 str = dtTime.ToString("hh:mm:ss");
                 TimeSpan CpuTime = Globals.SystemUpTime;
-                str = string.Format("{0}({1}.{2})", str, CpuTime.Seconds, CpuTime.Milliseconds);
+                str = string.Format("{0}({1}.{2})", str, (int)CpuTime.TotalSeconds, CpuTime.Milliseconds);
             }
             catch
             {}
@@ -401,6 +402,7 @@ namespace Util
                 psi.UseShellExecute = true;
                 p.StartInfo = psi;
                 p.Start();
+                p.Dispose();
             }
             catch (Exception e)
             {
@@ -706,7 +708,7 @@ namespace Util
         {
             get
             {
-                return (Screen.PrimaryScreen.Bounds.Width / 240);
+                return (Screen.PrimaryScreen.Bounds.Width / 240.0);
             }
         }
 
@@ -718,7 +720,7 @@ namespace Util
         {
             get
             {
-                return (Screen.PrimaryScreen.Bounds.Height / 320);
+                return (Screen.PrimaryScreen.Bounds.Height / 320.0);
             }
         }
 

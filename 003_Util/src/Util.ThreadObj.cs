@@ -24,7 +24,7 @@ namespace Util
 
 			thread.Start();
 
-			Log.EngineLog("Launched thread: {0}, ID:{1}", trdName, Thread.CurrentThread.ManagedThreadId.ToString());
+			Log.EngineLog("Launched thread: {0}, ID:{1}", trdName, thread.ManagedThreadId.ToString());
 
 			return thread;
 		}

@@ -62,8 +62,8 @@ namespace TelteRexServer
 		/// </summary>
 		private LoginServiceResponse Login(LoginServiceRequest _Req)
 		{
-			string name = Encoding.ASCII.GetString(_Req.Req.UserName).TrimEnd('\0');
-			string pswd = Encoding.ASCII.GetString(_Req.Req.Password).TrimEnd('\0');
+			string name = Encoding.UTF8.GetString(_Req.Req.UserName).TrimEnd('\0');
+			string pswd = Encoding.UTF8.GetString(_Req.Req.Password).TrimEnd('\0');
 			CCMP_IE_LoginRsp rsp = new CCMP_IE_LoginRsp();
 			rsp.ConnStatues = ECStatus.STATUS_FAIL;
 			foreach (string[] user in DataLines("Users"))
@@ -152,7 +152,7 @@ namespace TelteRexServer
 			info.ApServiceType = new CT_ApServiceType();
 			info.ApServiceType.Value = (byte)(int)Enum.Parse(typeof(EServiceType), _Spot[7]);
 			info.EncType = new CT_Cipher((ECipher)Enum.Parse(typeof(ECipher), _Spot[8]));
-			info.SsId = new CT_SSID(Encoding.ASCII.GetBytes(string.Join(" ", _Spot, 9, _Spot.Length - 9)));
+			info.SsId = new CT_SSID(Encoding.UTF8.GetBytes(string.Join(" ", _Spot, 9, _Spot.Length - 9)));
 			return info;
 		}
 

@@ -67,10 +67,8 @@ namespace SolveTo
             if (value == null)
                 return 0;
 
-            // Uses the array's reference hash. Two addresses with equal contents in different
-            // arrays can compare Equal and still give different hashes, which matters when used as
-            // dictionary keys.
-            return value.GetHashCode();
+            // Derived from the byte contents, as Equals is, so equal addresses hash alike.
+            return System.BitConverter.ToString(value).GetHashCode();
         }
 
         public override string ToString()

@@ -107,9 +107,8 @@ namespace SolveTo
             }
             else
             {
-                // Returns the array's own hash code, so this is not derived from the byte
-                // contents.
-                return this.value.GetHashCode();
+                // Derived from the byte contents, as Equals is.
+                return BitConverter.ToString(this.value).GetHashCode();
             }
         }
 

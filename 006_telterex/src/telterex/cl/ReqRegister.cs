@@ -28,7 +28,7 @@ namespace telterex.cl
         
         private static string m_UniqueDeviceID;
 
-        private static TimeSpan m_secSinceInst = TimeSpan.MinValue;
+        private static DateTime m_instLastUpd = DateTime.MinValue;
 
         private Cmpgn campaign;
 
@@ -89,13 +89,12 @@ namespace telterex.cl
 
         private static int GetSecSinceInst()
         {
-            if (m_secSinceInst == TimeSpan.MinValue)
+            if (m_instLastUpd == DateTime.MinValue)
             {
                 FileInfo fi = new FileInfo(BaseParams.InitCfg.RunningExeFullPath);
-                DateTime instLastUpd = fi.LastWriteTime;
-                m_secSinceInst = DateTime.Now - instLastUpd;
+                m_instLastUpd = fi.LastWriteTime;
             }
-            return (int)m_secSinceInst.TotalSeconds;
+            return (int)(DateTime.Now - m_instLastUpd).TotalSeconds;
         }
        
         public static string GetUniqueDeviceID()

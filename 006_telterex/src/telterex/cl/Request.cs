@@ -125,6 +125,7 @@ namespace telterex.cl
                     // swallowed by the catch.
                     if ((int)ptRegKey.GetValue("Enabled", 0) == 1)
                         retFlags |= EClientFlags.UseTodayOrHomePlugIn;
+                    ptRegKey.Close();
                 }
                 else
                 {
@@ -134,6 +135,7 @@ namespace telterex.cl
                     // with "telterex", ignoring case.
                     if (desktopRegKey.GetValue("Scheme", 0).ToString().ToLower().StartsWith("telterex"))
                         retFlags |= EClientFlags.UseTodayOrHomePlugIn;
+                    desktopRegKey.Close();
 
                 }
 

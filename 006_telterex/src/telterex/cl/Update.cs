@@ -19,6 +19,7 @@ using Util;
         private Int32 kbytes;
 
         private static Thread m_DownloadTrd;
+        private static readonly object m_DownloadTrdLock = new object();
 
         public EUpdateFlags Flags
         {
@@ -82,7 +83,10 @@ using Util;
             {
                 Util.Log.SrvrLog("Err while dnldng: {0}", ex.Message);
             }
-            m_DownloadTrd = null;
+            lock (m_DownloadTrdLock)
+            {
+                m_DownloadTrd = null;
+            }
         }
         public void DoUpdate()
         {
@@ -131,8 +135,12 @@ using Util;
                     BaseParams.Update.UpdateComplete = false;
                 
                     BaseParams.Update.Save();
-                    m_DownloadTrd = Util.ThreadObj.CreateAndStart(new ThreadStart(DoDownload), "Dnld");
-                    m_DownloadTrd.Priority = ThreadPriority.BelowNormal;
+                    // The download clears the field under the same lock, so it waits for this.
+                    lock (m_DownloadTrdLock)
+                    {
+                        m_DownloadTrd = Util.ThreadObj.CreateAndStart(new ThreadStart(DoDownload), "Dnld");
+                        m_DownloadTrd.Priority = ThreadPriority.BelowNormal;
+                    }
                 }
             }
             catch (Exception ex)
