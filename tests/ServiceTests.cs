@@ -404,6 +404,17 @@ public class ServiceTests : IClassFixture<ServiceFixture>
 		m_Gui.Post(EClientMessages.TELTEREX_CLIENT_REMOVE_MY_APPROVE_MSG);
 		ServiceFixture.Until(delegate() { return !cafe.Preferred; });
 
+		// An AP out of sight, preferred in the cache only.
+		APCache cache = (APCache)typeof(APListMan).GetField("m_LocalCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Engine.APListMan);
+		APInfo gone = new APInfo();
+		gone.MacAddr = new byte[] { 0x02, 0, 0, 0, 0, 0x47 };
+		gone.Preferred = true;
+		cache.Add(gone);
+		SetReg(Consts.Reg.RemoveApproveMacAddr, gone.MacAddrStr);
+		m_Gui.Post(EClientMessages.TELTEREX_CLIENT_REMOVE_MY_APPROVE_MSG);
+		ServiceFixture.Until(delegate() { return !gone.Preferred; });
+		Assert.Null(cache.Find(gone.MacAddr));
+
 		Assert.NotEmpty(Engine.APListMan.GetLockedHash());
 		m_Gui.Post(EClientMessages.TELTEREX_CLIENT_CLEAR_CACHE_MSG);
 		ServiceFixture.Until(delegate() { return Engine.APListMan.GetLockedHash().Count == 0; });
@@ -424,6 +435,13 @@ public class ServiceTests : IClassFixture<ServiceFixture>
 			probe = new WiFiMan();
 			Assert.True(probe.TestInternet(false));
 			Assert.False(probe.WasCPDetected);
+
+			// The only site answers nothing that settles it (no such page): no Internet, at once.
+			BaseParams.InitCfg.UniqueInstance.m_InternetCheckWebSites = new string[] { m_Srv.Server.BaseUrl + "missing.html" };
+			probe = new WiFiMan();
+			System.Threading.Tasks.Task<bool> check = System.Threading.Tasks.Task.Run(() => probe.TestInternet(false));
+			Assert.True(check.Wait(20000));
+			Assert.False(check.Result);
 		}
 		finally
 		{

@@ -285,6 +285,9 @@ namespace FenneTia
         public void RemoveFromPreferred(byte[] _macAddr)
         {
             APInfo aPInfo = Engine.APListMan.FindAPInList(_macAddr);
+            // An AP out of sight now is still preferred in the cache.
+            if (aPInfo == null)
+                aPInfo = SearchApInAllCaches(_macAddr);
             if (aPInfo != null)
             {
                 Log.EngineLog("Removing {0} from preferred", aPInfo.Name);
@@ -731,8 +734,10 @@ namespace FenneTia
                     if (!apInfo.IsAPInfoValueChangedEventSet())
                         apInfo.APInfoValueChanged += m_OnValueChanged;
 
+                    // A change handled meanwhile (OnValueChanged) may already have put it there.
                     EConnListTypes listToAdd = GetListForAP(apInfo);
-                    m_ConnLists[(int)listToAdd].Add(apInfo);
+                    if (m_ConnLists[(int)listToAdd].Find(apInfo.MacAddr) == null)
+                        m_ConnLists[(int)listToAdd].Add(apInfo);
                 }
 
                 IncreaseCommonCategoryCounter(apInfo);

@@ -136,18 +136,17 @@ namespace FenneTia
                         break;
                     }
 
+                    // Reset under the lock AddMsg holds, before the queue is read, so a message
+                    // added after this is signalled again.
                     lock (m_MsgQueue.SyncRoot)
                     {
+                        m_QueueEvent.Reset();
                         ProcessMsg();
                     }
                     if (Engine.Quitting)
                     {
                         break;
                     }
-
-                    // Reset after processing drops a Set that arrived while ProcessMsg ran. That
-                    // message stays queued until the next signal or timeout.
-                    m_QueueEvent.Reset();
                 }
             }
             catch (Exception err)

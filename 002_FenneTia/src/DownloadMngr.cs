@@ -115,17 +115,21 @@ namespace FenneTia
         {
             DownloadData DwnldData = new DownloadData(_DownloadUrl, _FileFullPath);
 
-            if (!m_DownloadsQueue.Contains(DwnldData)) 
+            // The queue is shared with the timer's pass, so it is only touched under m_LockObj.
+            lock (m_LockObj)
             {
-                Log.SrvrLog("Adding download={0}, FilePath={1} to download manager", _DownloadUrl, _FileFullPath);
-                m_DownloadsQueue.Enqueue(DwnldData);
-                // Restarts the timer with due time 0 even if it is already running, which pulls
-                // the next pass forward.
-                StartTimer();
-            }
-            else
-            {
-                Log.SrvrLog("download={0} already exists, NOT added to download manager", _DownloadUrl, _FileFullPath); 
+                if (!m_DownloadsQueue.Contains(DwnldData)) 
+                {
+                    Log.SrvrLog("Adding download={0}, FilePath={1} to download manager", _DownloadUrl, _FileFullPath);
+                    m_DownloadsQueue.Enqueue(DwnldData);
+                    // Restarts the timer with due time 0 even if it is already running, which
+                    // pulls the next pass forward; a pass still running takes the item itself.
+                    StartTimer();
+                }
+                else
+                {
+                    Log.SrvrLog("download={0} already exists, NOT added to download manager", _DownloadUrl, _FileFullPath); 
+                }
             }
 
         }
@@ -138,6 +142,11 @@ namespace FenneTia
         /// </summary>
         private void OnTimerCallback(object state)
         {
+            // One pass at a time: a callback fired while a pass runs (e.g. by AddDownload) leaves.
+            if (Interlocked.CompareExchange(ref m_PassRunning, 1, 0) != 0)
+            {
+                return;
+            }
             try
             {
                 // Stops the timer first so a pass that outlasts the period does not overlap with a
@@ -153,18 +162,20 @@ namespace FenneTia
                         break;
                     }
 
-                    DownloadData DwnldData = m_DownloadsQueue.Peek();
-
-                    
-                    
-                    // Seeing this pass's stamp means every remaining item has already been tried
-                    // in this pass. For example, with A and B both failing, the order runs A, B,
-                    // then A again, which carries the stamp, so the pass stops.
-                    if (DwnldData.LastLoopTime == LastIterarionSyncTime)
+                    DownloadData DwnldData;
+                    lock (m_LockObj)
                     {
-                        break;
+                        DwnldData = m_DownloadsQueue.Peek();
+
+                        // Seeing this pass's stamp means every remaining item has already been
+                        // tried in this pass. For example, with A and B both failing, the order
+                        // runs A, B, then A again, which carries the stamp, so the pass stops.
+                        if (DwnldData.LastLoopTime == LastIterarionSyncTime)
+                        {
+                            break;
+                        }
+                        DwnldData = m_DownloadsQueue.Dequeue();
                     }
-                    DwnldData = m_DownloadsQueue.Dequeue();
                     DwnldData.LastLoopTime = LastIterarionSyncTime;
                     DwnldData.DownloadsAttempted++;
                     Log.SrvrLog("Attempt {0} to download {1}", DwnldData.DownloadsAttempted, DwnldData.DownloadUrl);
@@ -175,7 +186,10 @@ namespace FenneTia
                     // DwnldMaxAttempts = 3, an item is reported as failed after its third try.
                     if (!bSuccess && (DwnldData.DownloadsAttempted < BaseParams.SrvrMan.DwnldMaxAttempts ) )
                     {
-                        m_DownloadsQueue.Enqueue(DwnldData);
+                        lock (m_LockObj)
+                        {
+                            m_DownloadsQueue.Enqueue(DwnldData);
+                        }
                         continue;
                     }
                     // Fires for a success and for a final failure, so a subscriber hears about
@@ -193,6 +207,10 @@ namespace FenneTia
             {
                 Log.SrvrLog(true, "!* err in OnTimerCallback: {0}", err.ToString());
             }
+            finally
+            {
+                m_PassRunning = 0;
+            }
         }
         public event FileDownloadCompleteDlgt OnFileDownloadComplete;
 
@@ -201,6 +219,7 @@ namespace FenneTia
         /// </summary>
         private static Object m_LockObj = new Object();
         private Timer m_MainTimer;
+        private int m_PassRunning = 0;
 
         /// <summary>
         /// Buffers the whole body in memory before touching the file, so a failed transfer never

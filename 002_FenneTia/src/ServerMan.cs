@@ -828,7 +828,7 @@ namespace FenneTia
 		{
 			try
 			{
-				String strSsId = Encoding.ASCII.GetString(_TplgyApInfo.SsId.Value, 0, _TplgyApInfo.SsId.Value.Length);
+				String strSsId = Encoding.UTF8.GetString(_TplgyApInfo.SsId.Value, 0, _TplgyApInfo.SsId.Value.Length);
 				Util.Log.SrvrLog("Given Tplgy={0}, cnr={1}, Acsblty={2}, SrvcTyp={3}, Cat={4}, LgnTyp={5}, Paid={6}, Users={7}, Enc={8}, MsrMsk={9}, Mac={10}",
 					strSsId, _TplgyApInfo.CnrId.Value, _TplgyApInfo.Accessability.AccessibilityIds, _TplgyApInfo.ApServiceType, _TplgyApInfo.CategoryId,
 					_TplgyApInfo.LoginType, _TplgyApInfo.Paid, _TplgyApInfo.ConnectedUsers, _TplgyApInfo.EncType.Val,

@@ -184,6 +184,8 @@ namespace FenneTia
             catch (Exception e)
             {
                 Globals.CrashReport(e);
+                // A half-filled entry is not sent; the caller leaves it out.
+                topoInf = null;
             }
             // This sits outside the try, so it also runs after an exception. It runs once for each
             // AP built.
@@ -276,6 +278,8 @@ namespace FenneTia
                             }
                         }
                     }
+                    // The position is read; the GPS is stopped even when no AP is built below.
+                    GPSList.StopGPS();
                 }
                 else
                 {
@@ -283,31 +287,45 @@ namespace FenneTia
                 }
 
                 // Every report built in one call carries the same position and mapping type, read
-                // once above.
-                foreach (APInfo apInfo in Engine.APListMan.ConnectList)
+                // once above. Each list is read under its own lock, as in GetTopologyV3List.
+                lock (Engine.APListMan.ConnectListLockObj)
                 {
-                    if ((apInfo != null) )
+                    foreach (APInfo apInfo in Engine.APListMan.ConnectList)
                     {
-                        CCMP_IE_TopologyReqV4 TopologyInf = CreateTopologyV4FromAPInfo(apInfo);
-                        TopologyInf.ReportedLong = new CT_Double(lng);
-                        TopologyInf.ReportedLat = new CT_Double(lat);
-                        TopologyInf.MappingType = mapType;
+                        if ((apInfo != null) )
+                        {
+                            CCMP_IE_TopologyReqV4 TopologyInf = CreateTopologyV4FromAPInfo(apInfo);
+                            if (TopologyInf == null)
+                            {
+                                continue;
+                            }
+                            TopologyInf.ReportedLong = new CT_Double(lng);
+                            TopologyInf.ReportedLat = new CT_Double(lat);
+                            TopologyInf.MappingType = mapType;
 
-                        topoList.Add(TopologyInf);
+                            topoList.Add(TopologyInf);
 
+                        }
                     }
                 }
 
-                foreach (APInfo apInfo in Engine.APListMan.LockedList)
+                lock (Engine.APListMan.LockedListLockObj)
                 {
-                    if ((apInfo != null))
+                    foreach (APInfo apInfo in Engine.APListMan.LockedList)
                     {
-                        CCMP_IE_TopologyReqV4 TopologyInf = CreateTopologyV4FromAPInfo(apInfo);
-                        TopologyInf.ReportedLong = new CT_Double(lng);
-                        TopologyInf.ReportedLat = new CT_Double(lat);
-                        TopologyInf.MappingType = mapType;
+                        if ((apInfo != null))
+                        {
+                            CCMP_IE_TopologyReqV4 TopologyInf = CreateTopologyV4FromAPInfo(apInfo);
+                            if (TopologyInf == null)
+                            {
+                                continue;
+                            }
+                            TopologyInf.ReportedLong = new CT_Double(lng);
+                            TopologyInf.ReportedLat = new CT_Double(lat);
+                            TopologyInf.MappingType = mapType;
 
-                        topoList.Add(TopologyInf);
+                            topoList.Add(TopologyInf);
+                        }
                     }
                 }
 

@@ -264,6 +264,7 @@ namespace FenneTia
                         HttpWebResponse webResponse = m_InetTstReq[ii].GetResponse() as HttpWebResponse;
 
                         AnalyzeRespone(m_RequestStates[ii], webResponse);
+                        webResponse.Close();
                         Thread.CurrentThread.Priority = ThreadPriority.Normal;
                         if (m_RequestStates[ii].m_Verified || m_RequestStates[ii].m_Captive)
                             break;
@@ -284,8 +285,12 @@ namespace FenneTia
                 }
             }
 
+            Thread.CurrentThread.Priority = ThreadPriority.Normal;
             // Blocks until some probe sets the event; if the first site answered decisively,
-            // AnalyzeRespone has already set it.
+            // AnalyzeRespone has already set it. When every site has already answered (the first
+            // being the only one), no probe is left to set it, so it is set here.
+            if (m_RequestAttempt >= m_WebSites.Length)
+                m_FoundInternetEvent.Set();
             m_FoundInternetEvent.WaitOne();
             foreach (RequestState rs in m_RequestStates ) 
             {
@@ -406,7 +411,7 @@ namespace FenneTia
                 RequestState reqState = (RequestState)result.AsyncState;
                 bool isTelteRexServer = (reqState.m_WebSite == BaseParams.InitCfg.InternetCheckWebSites[0]);
                 
-                m_RequestAttempt++;
+                Interlocked.Increment(ref m_RequestAttempt);
                 HttpWebResponse webResponse = reqState.m_Request.EndGetResponse(result) as HttpWebResponse;
                 if (webResponse != null) 
                 {
@@ -414,6 +419,7 @@ namespace FenneTia
                     {
                         AnalyzeRespone(reqState, webResponse);
                     }
+                    webResponse.Close();
                 } 
                 else 
                 {

@@ -49,6 +49,7 @@ namespace FenneTia
         /// thread runs at a time.
         /// </summary>
         private volatile static Thread m_prevThread = null;
+        private static readonly object m_prevThreadLock = new object();
         private APInfo m_ManualAP;
 
         /// <summary>
@@ -714,12 +715,18 @@ namespace FenneTia
         {
             if (thread != null)
             {
-                // Blocking wait on previous thread until it completes
-                while (WiFiOnLogic.m_prevThread != null)
+                // Waiters take turns, so only one of them takes the cleared slot.
+                lock (m_prevThreadLock)
                 {
-                    Log.EngineLog(LogSection.WiFiOnLogic, "Waiting for thread to exit");
-                    Globals.Sleep(2000, "WiFiOnLogic.prevThread");
+                    // Blocking wait on previous thread until it completes
+                    while (WiFiOnLogic.m_prevThread != null)
+                    {
+                        Log.EngineLog(LogSection.WiFiOnLogic, "Waiting for thread to exit");
+                        Globals.Sleep(2000, "WiFiOnLogic.prevThread");
+                    }
+                    WiFiOnLogic.m_prevThread = thread;
                 }
+                return;
             }
             WiFiOnLogic.m_prevThread = thread;
         }
