@@ -226,6 +226,9 @@ public class GuiTests : IDisposable
 	[Fact]
 	public void Window_OpensOnHomeWithThreeTabsAndBothSoftKeyMenus()
 	{
+		RegKey reg = new RegKey();
+		reg.Set(Consts.Reg.WiFiState, 1);
+		reg.Set(Consts.Reg.AutuMode, 1);
 		using (WelriNiaFrm form = Open())
 		{
 			Assert.Equal(0, TelteRexFormLogic.TabCtl.SelectedIndex);
@@ -237,7 +240,14 @@ public class GuiTests : IDisposable
 			Assert.Equal(new string[] { TelteRexFormLogic.MenuItmWiFiOnOff.Text, "Set Manual Mode" }, Texts(form.Menu.MenuItems[0]));
 			Assert.Equal(new string[] { "Home View", "Spots View", "Settings View", "-", "Invite", "-", "About", "-", "Close", "Quit" },
 				Texts(form.Menu.MenuItems[1]));
+			// The Spots columns scale with the screen, 240 pixels wide being one.
+			Assert.Equal((int)(49.0 * Screen.PrimaryScreen.Bounds.Width / 240), TelteRexFormLogic.APListView.Columns[2].Width);
 		}
+		// A service in manual mode is shown so.
+		reg.Set(Consts.Reg.AutuMode, 0);
+		using (WelriNiaFrm form = Open())
+			Assert.Equal(Strings.AutoManualA, TelteRexFormLogic.MenuItmAutoManual.Text);
+		reg.Set(Consts.Reg.AutuMode, 1);
 	}
 
 	[Fact]
@@ -248,6 +258,9 @@ public class GuiTests : IDisposable
 			Raise(Tab("Spots"), "OnClick", EventArgs.Empty);
 			Assert.Equal(1, TelteRexFormLogic.TabCtl.SelectedIndex);
 			Assert.True(Find<PelnoDor.SpotsTab>(form).Visible);
+			// The tab hands its focus on to the list, which keeps no hold of the mouse.
+			Raise(Find<PelnoDor.SpotsTab>(form), "OnGotFocus", EventArgs.Empty);
+			Assert.False(TelteRexFormLogic.APListView.Capture);
 			Assert.Equal("Connectivity", form.Menu.MenuItems[0].Text);
 			Assert.Equal(new string[] { "Connect", "Enter Key", "Refresh", TelteRexFormLogic.MenuItmWiFiOnOff.Text }, Texts(form.Menu.MenuItems[0]));
 			Assert.Contains("Sort By", Texts(form.Menu.MenuItems[1]));
@@ -526,6 +539,23 @@ public class GuiTests : IDisposable
 			connect.PerformClick();
 			Pump(() => sent() == 3);
 			Assert.Equal(string.Empty, reg.GetStr(Consts.Reg.PasswordToCon));
+
+			// The action key of the list, which reports as Enter.
+			Select("Charlie");
+			Key(TelteRexFormLogic.APListView, Keys.Return);
+			Pump(() => sent() == 4);
+			Assert.Equal("02-00-00-00-00-43", reg.GetStr(Consts.Reg.MacAddrToCon));
+
+			// Connected to Alpha with no spot selected: Connect has nothing to connect to.
+			reg.Set(Consts.Reg.SSID, "Alpha");
+			ToGui(EServiceMessages.TELTEREX_SERVICE_WIFI_CONNECT_MSG, IntPtr.Zero, 0);
+			Pump(() => TelteRexFormLogic.SpotsTab.ActiveAP != null);
+			TelteRexFormLogic.APListView.SelectedItems.Clear();
+			Pump(() => false, 300);
+			connect.PerformClick();
+			Pump(() => false, 300);
+			Assert.Equal(4, sent());
+			reg.DeleteValue(Consts.Reg.SSID);
 		}
 	}
 }

@@ -18,8 +18,8 @@ namespace PelnoDor
 
         void SpotsTab_GotFocus(object sender, EventArgs e)
         {
-            // Taking mouse capture when the tab gets focus sends mouse input straight to the list.
-            m_APListView.Capture = true;
+            // Handing the focus on to the list when the tab gets it sends key input straight to it.
+            m_APListView.Focus();
         }
 
         private void OnSort ( object sender, System.Windows.Forms.ColumnClickEventArgs e)

@@ -350,8 +350,9 @@ namespace PelnoDor
 
         void APListView_KeyDown(object sender, KeyEventArgs e)
         {
-            // The Select key on the list acts the same as the Connect menu item.
-            if (e.KeyData == Keys.Select)
+            // The Select key, or the action key that reports as Enter, on the list acts the same as
+            // the Connect menu item.
+            if (e.KeyData == Keys.Select || e.KeyData == Keys.Return)
             {
                 m_FormLogic.OnConnect();
             }

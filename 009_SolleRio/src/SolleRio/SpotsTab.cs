@@ -262,7 +262,7 @@ namespace SolleRio
 
         }
         /// <summary>
-        /// Takes the mark off the front of the name column (m_MarkIndex) and restores the
+        /// Takes the mark off the front of the status column (m_MarkIndex) and restores the
         /// description in column 3.
         /// </summary>
         private void SetAppearanceAsRegularRaw(ListViewItem _regularRaw)
@@ -923,11 +923,11 @@ namespace SolleRio
         }
 
         /// <summary>
-        /// Does nothing when the selected row is already the connected one.
+        /// Does nothing when no spot is selected or the selected row is already the connected one.
         /// </summary>
         public void ConnectToSpot()
         {
-            if (m_SelectedAPLstItm != m_ActiveAPLstItm)
+            if (SelectedAP != null && m_SelectedAPLstItm != m_ActiveAPLstItm)
             {
                 Connect();
             }

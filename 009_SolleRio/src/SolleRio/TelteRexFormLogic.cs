@@ -35,7 +35,7 @@ namespace SolleRio
         [System.Runtime.InteropServices.DllImport("win.dll", EntryPoint = "StopPowerNotify")]
         public extern static void StopPowerNotify();
         [System.Runtime.InteropServices.DllImport("coredll.dll")]
-        internal extern static int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, long lParam);
+        internal extern static int PostMessage(IntPtr HWND, uint Msg, IntPtr wParam, IntPtr lParam);
         #endregion
 
         #region Member Variables
@@ -296,6 +296,9 @@ namespace SolleRio
         {
             StopPowerNotify();
             BelraBexMan.Stop();
+            // The read thread's loop ends once the form is gone; the event wakes it to see that.
+            m_RunTimeForm = null;
+            m_ScanUpdateEvent.Set();
         }
 
         /// <summary>
@@ -460,7 +463,10 @@ namespace SolleRio
                     // Some scan lists might reach here after being erased, because the Illu Lists were erased.
                     // Preferred behaviour = Only non-resetted list-numbers are delegated to GUI-thread
                     Log.GUILog("Scan lists count={0}", m_ScanUpdatesQ.Count);
-                    scaNum = m_ScanUpdatesQ.Dequeue();
+                    lock (m_ScanUpdatesQ)
+                    {
+                        scaNum = m_ScanUpdatesQ.Dequeue();
+                    }
                     if (m_ScanUpdatesQ.Count > 0)
                     {
                         // Erase list before proceeding with it
@@ -495,7 +501,10 @@ namespace SolleRio
         /// <param name="scanNum"></param>
         public void ScanUpdated(int scanNum)
         {
-            m_ScanUpdatesQ.Enqueue(scanNum);
+            lock (m_ScanUpdatesQ)
+            {
+                m_ScanUpdatesQ.Enqueue(scanNum);
+            }
             /* If the associated thread is sleeping, wake it up. This will cause ReadThreadFunc
              * to exit its first wait on the event.
              * Note that the GUI thread cannot disturb this event from outside as only the
@@ -680,9 +689,8 @@ namespace SolleRio
                     {
                         string[] strCategoryIndex;
                         string strLine = sr.ReadLine(); 
-                        // TrimEnd returns a new string that is discarded here, so any trailing
-                        // delimiters still reach Split and can leave an empty last field.
-                        strLine.TrimEnd(Delimiter);
+                        // Trailing delimiters are trimmed, so the last field is the image name.
+                        strLine = strLine.TrimEnd(Delimiter);
                         strCategoryIndex = strLine.Split(Delimiter);
 
                         // The last field, lowercased, is inserted into _formatString to form the

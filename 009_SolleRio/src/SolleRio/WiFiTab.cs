@@ -470,11 +470,14 @@ namespace SolleRio
 
         public void SetWifiOnState()
         {
-            // Only automatic mode is applied here; the manual mode button image and menu text are
-            // left as they were.
+            // The service's mode is applied to the button image and the menu text.
             if (ServiceQuery.IsAutoMode)
             {
                 this.AutomaticMode();
+            }
+            else
+            {
+                this.ManualMode();
             }
 
             TelteRexFormLogic.WiFiOnOffBtn.BckGrndImage = m_SignalOn;
