@@ -290,8 +290,8 @@ namespace SolleRio
             m_LastKnownStatus = GetAPDesc(ObjActiveConnectedInfo);
 
             _connectedRaw.SubItems[3].Text = m_LastKnownStatus;
-            // The mark is added without checking for one already there, so calling this twice on
-            // one row shows it twice.
+            // The mark goes in front of the status just written to column 3 (m_MarkIndex), so
+            // calling this twice on one row still shows it once.
             _connectedRaw.SubItems[m_MarkIndex].Text = m_MarkString + _connectedRaw.SubItems[m_MarkIndex].Text;
             _connectedRaw.ImageIndex = GetImageIndex(_connectedRaw.Tag as GUIAPInfo, _connectedRaw.BackColor);
             m_ActiveAPLstItm.ForeColor = Color.DarkGreen;

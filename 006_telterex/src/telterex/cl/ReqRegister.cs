@@ -113,7 +113,7 @@ namespace telterex.cl
                 if (uiBufferSize > 0)
                 {
                     StringBuilder sb = new StringBuilder();
-                    for (int i = 0; i < pOutput.Length; i++)
+                    for (int i = 0; i < uiBufferSize; i++)
                     {
                         sb.Append(string.Format("{0:x2}", pOutput[i]));
                     }
