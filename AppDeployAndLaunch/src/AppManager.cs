@@ -31,7 +31,7 @@ namespace AppDeployAndLaunch {
 
             } catch (Exception ex) {
                 string _TexteAffiche = string.Format("Err in {0}, err={1}", _Dir, ex.ToString());
-                MessageBox(IntPtr.Zero, _TexteAffiche, "AppDeploy", (int)0);
+                MessageBox(IntPtr.Zero, _TexteAffiche, "AppDeploy", 0);
             }
 
             return false;
@@ -69,7 +69,7 @@ namespace AppDeployAndLaunch {
                 _Ret = true;
 
             } catch (Exception ex) {
-                MessageBox(IntPtr.Zero, string.Format("Err in {0}, err={1}", _FileName, ex.ToString()), "AppDeploy", (int)0);
+                MessageBox(IntPtr.Zero, string.Format("Err in {0}, err={1}", _FileName, ex.ToString()), "AppDeploy", 0);
             }
 
             return _Ret;
@@ -169,9 +169,9 @@ namespace AppDeployAndLaunch {
                  if (_SearchInSubDirs) {
                      DirectoryInfo _DirInfo = new DirectoryInfo(_Dir);
                      foreach (DirectoryInfo _SubDirInfo in _DirInfo.GetDirectories()) {
-                         string _UD = SearchFileInDir(_SubDirInfo.FullName, _FileName, _SearchInSubDirs);
-                         if (_UD != string.Empty) {
-                             _Ret = _UD;
+                         string _FoundPath = SearchFileInDir(_SubDirInfo.FullName, _FileName, _SearchInSubDirs);
+                         if (_FoundPath != string.Empty) {
+                             _Ret = _FoundPath;
                          }
                      }
                  }
@@ -200,8 +200,7 @@ namespace AppDeployAndLaunch {
          }
 
         private string GetAssemblyDir() {
-            string _Dir = Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName;
-            return Path.GetDirectoryName(_Dir);
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName);
         }
 
         private void DownloadUrl(List<String> _urls) {
@@ -246,16 +245,16 @@ namespace AppDeployAndLaunch {
             } catch {
             }
 
-            StreamWriter __StreamWritter = null;
+            StreamWriter _StreamWriter = null;
             try {
-                __StreamWritter = new StreamWriter(_FullPath);
-                __StreamWritter.WriteLine("[InternetShortcut]");
-                __StreamWritter.WriteLine("URL=" + _Url);
+                _StreamWriter = new StreamWriter(_FullPath);
+                _StreamWriter.WriteLine("[InternetShortcut]");
+                _StreamWriter.WriteLine("URL=" + _Url);
 
             } catch (Exception) {
             } finally {
-                if (__StreamWritter != null) {
-                    __StreamWritter.Close();
+                if (_StreamWriter != null) {
+                    _StreamWriter.Close();
                 }
             }
         }
