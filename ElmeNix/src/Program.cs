@@ -35,7 +35,7 @@ namespace ElmeNix
             }
 
             Process p = null;
-            string sTelteRex = Globals.TelteRexPath("TelteRexSrv.exe");
+            string sTelteRexSrv = Globals.TelteRexPath("TelteRexSrv.exe");
             try
             {
                 DateTime t1;
@@ -44,7 +44,7 @@ namespace ElmeNix
                 do
                 {
                     t1 = System.DateTime.Now;
-                    p = Process.Start(sTelteRex, string.Empty);
+                    p = Process.Start(sTelteRexSrv, string.Empty);
 
                     // Process.Start can return null when no new process is started; there is
                     // nothing to wait on.
