@@ -62,7 +62,7 @@ namespace Vendors
         {
             UInt32 priority = 0;
 
-            bool paid = !apToCalc.Preferred && !apToCalc.Paid && !apToCalc.Public && apToCalc.IsCP;
+            bool freeCP = !apToCalc.Preferred && !apToCalc.Paid && !apToCalc.Public && apToCalc.IsCP;
             bool wisprKnown = apToCalc.WISPr && apToCalc.WISPrCredsKnown;
             bool notVer = !apToCalc.Verified && !apToCalc.IsCP;
 
@@ -73,7 +73,7 @@ namespace Vendors
             priority += Convert.ToUInt32(wisprKnown) << 7;
             priority += Convert.ToUInt32(notVer) << 6;
             priority += Convert.ToUInt32((apToCalc.Public && !apToCalc.Paid)) << 5;
-            priority += Convert.ToUInt32(paid) << 4;
+            priority += Convert.ToUInt32(freeCP) << 4;
             priority += Convert.ToUInt32((apToCalc.Public && apToCalc.Paid)) << 3;
             priority += Convert.ToUInt32((apToCalc.IsCP && apToCalc.LoginType == ELoginType.ACCEPT_TERMS)) << 2;
             priority += Convert.ToUInt32((apToCalc.IsCP && apToCalc.LoginType != ELoginType.ACCEPT_TERMS)) << 1;

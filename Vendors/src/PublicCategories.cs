@@ -41,14 +41,14 @@ namespace Vendors
         public override uint CalcPriority(IAPInfo apToCalc)
         {
             uint priority = 0;
-            // Despite the name, true for an unpaid, non-public, non-preferred portal.
-            bool paid = !apToCalc.Preferred && !apToCalc.Paid && !apToCalc.Public && apToCalc.IsCP;
+            // True for an unpaid, non-public, non-preferred portal.
+            bool freeCP = !apToCalc.Preferred && !apToCalc.Paid && !apToCalc.Public && apToCalc.IsCP;
             bool wisprKnown = apToCalc.WISPr && apToCalc.WISPrCredsKnown;
             bool notVer = !apToCalc.Verified && !apToCalc.IsCP;
 
             priority = Convert.ToUInt32(apToCalc.Preferred) << 10;
             priority += Convert.ToUInt32(apToCalc.Public && !apToCalc.Paid) << 9;
-            priority += Convert.ToUInt32(paid) << 8;
+            priority += Convert.ToUInt32(freeCP) << 8;
             priority += Convert.ToUInt32(apToCalc.Public && apToCalc.Paid) << 7;
             priority += Convert.ToUInt32(apToCalc.Locked && apToCalc.HasPassword) << 6;
             priority += Convert.ToUInt32(wisprKnown) << 5;
