@@ -195,7 +195,7 @@ namespace BelraBex
 
             for (int i=0; i<4; i++)
             {
-                ECommonCategories _Type = (ECommonCategories)(byte)i;
+                ECommonCategories _Type = (ECommonCategories)i;
                 string _KeyName = "CommonCat" + _Type.ToString();
 
                 m_CommonCategoryCount.Add(_Type, m_Regkey.GetInt(_KeyName, 0));
@@ -221,8 +221,7 @@ namespace BelraBex
         {
             get
             {
-                int _WiFiState = m_Regkey.GetInt("WiFiState", 0);
-                return _WiFiState == 1;
+                return m_Regkey.GetInt("WiFiState", 0) == 1;
             }
         }
 
@@ -233,8 +232,7 @@ namespace BelraBex
         {
             get
             {
-                int _AutuMode =m_Regkey.GetInt("AutuMode", 0);
-                return _AutuMode == 1;
+                return m_Regkey.GetInt("AutuMode", 0) == 1;
             }
         }
 
