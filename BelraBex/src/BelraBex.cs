@@ -500,11 +500,11 @@ namespace BelraBex
             // the launch.
             if (0 == IsProcRunning("ElmeNix.exe"))
             {
-                string _TelteRexPath = Globals.TelteRexPath("ElmeNix.exe");
+                string _ElmeNixPath = Globals.TelteRexPath("ElmeNix.exe");
 
                 try
                 {
-                    proc = Process.Start(_TelteRexPath, string.Empty);
+                    proc = Process.Start(_ElmeNixPath, string.Empty);
                     // Only the local Process handle is released here; the started process keeps
                     // running.
                     proc.Dispose();
