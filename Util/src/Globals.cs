@@ -27,8 +27,6 @@ namespace Util
         {
             m_ZCLockObject = new object();
 
-            string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-
             // Get the data folder full path
             TelteRexDataFolder = BaseParams.InitCfg.TelteRexDataFolderFullPath;
             
@@ -397,8 +395,7 @@ namespace Util
             try
             {
                 Process p = new Process();
-                string telterexControllerPath = TelteRexPath("Invite.lnk");
-                ProcessStartInfo psi = new ProcessStartInfo(telterexControllerPath, null);
+                ProcessStartInfo psi = new ProcessStartInfo(TelteRexPath("Invite.lnk"), null);
                 psi.UseShellExecute = true;
                 p.StartInfo = psi;
                 p.Start();
@@ -472,8 +469,7 @@ namespace Util
 
                 is_wireless = (int)regKey.GetValue("Wireless", 0);
 
-                object objTmp = regKey.GetValue("DisplayName", string.Empty);
-                display_name = objTmp.ToString();
+                display_name = regKey.GetValue("DisplayName", string.Empty).ToString();
 
                 // Old Windows CE drivers will have "parms" key if they are wireless cards 
                 // So we're making sure that this really has a driver underneath it.

@@ -365,8 +365,7 @@ namespace Util
 				// The install path is the folder that holds the executing assembly's main module.
 				m_RunningExeFullPath = Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName;
 				m_TelteRexInstallPath = Path.GetDirectoryName(m_RunningExeFullPath);
-				Rectangle rSc = Screen.PrimaryScreen.Bounds;
-				m_resX = rSc.Width;
+				m_resX = Screen.PrimaryScreen.Bounds.Width;
 				m_resY = Screen.PrimaryScreen.Bounds.Height;
 				ClientParamsFileName = Globals.TelteRexPath("CfgParams.xml");
 			}
@@ -641,7 +640,7 @@ namespace Util
 					{
 						// This default is set first so it survives if Assembly.Load throws.
 						m_SWVersion = new System.Version(0,0,0,1);
-						m_SWVersion = m_SWVersion = System.Reflection.Assembly.Load(m_MainAssemblyName).GetName().Version; 
+						m_SWVersion = System.Reflection.Assembly.Load(m_MainAssemblyName).GetName().Version; 
 					}
 					catch {}
 				}
