@@ -114,9 +114,9 @@ namespace Util
 
 				// Calculate the required size for the encrypted data
 				uint dataSize = (uint)data.Length;
-				uint numOfBytesWritten = (uint)data.Length;
+				uint bufferLength = (uint)data.Length;
 
-				if(!WinApi.CryptEncrypt(hKey, IntPtr.Zero, true, 0, null, ref dataSize, numOfBytesWritten))
+				if(!WinApi.CryptEncrypt(hKey, IntPtr.Zero, true, 0, null, ref dataSize, bufferLength))
 				{
                     int error = Marshal.GetLastWin32Error();
 					throw new Exception("Error while encrypting, error code: " + error.ToString());
@@ -130,8 +130,8 @@ namespace Util
 
 				// Encrypt the data (in place)
 				dataSize = (uint)data.Length;
-				numOfBytesWritten = (uint)encryptedData.Length;
-				if(!WinApi.CryptEncrypt(hKey, IntPtr.Zero, true, 0, encryptedData, ref dataSize, numOfBytesWritten))
+				bufferLength = (uint)encryptedData.Length;
+				if(!WinApi.CryptEncrypt(hKey, IntPtr.Zero, true, 0, encryptedData, ref dataSize, bufferLength))
 				{
 					throw new Exception();
 				}

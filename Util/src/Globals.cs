@@ -33,7 +33,7 @@ namespace Util
             TelterexPrefSpotsFolder = Path.Combine(TelteRexDataFolder, "PrefSpots");
         }
 
-        public static object Find(ArrayList list, byte[] _MacAddrStr)
+        public static object Find(ArrayList list, byte[] _MacAddr)
         {
             object ret = null;
             try
@@ -43,7 +43,7 @@ namespace Util
                     for (int i = 0; i < list.Count; i++)
                     {
                         object nextElement = list[i];
-                        if (nextElement.Equals(_MacAddrStr))
+                        if (nextElement.Equals(_MacAddr))
                         {
                             ret = nextElement;
                             break;
