@@ -10,7 +10,7 @@ namespace Util
 		public static extern bool MoveFile(string lpExistingFileName, string lpNewFileName);
 
 		/// <summary>
-		/// Reads the target of a shortcut (.lnk) file into _Target.
+		/// Reads the target of a shortcut (.lnk) file into szTarget.
 		/// </summary>
 		[DllImport("coredll.dll", EntryPoint = "SHGetShortcutTarget", CharSet = CharSet.Unicode)]
 		public static extern bool SHGetShortcutTarget(string szShortcut, StringBuilder szTarget, int cbMax);
