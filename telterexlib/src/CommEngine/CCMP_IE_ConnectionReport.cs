@@ -69,7 +69,7 @@ namespace CommEngine
             }
             else
             {
-                m_connQ = new CT_ConntectionQuality((byte)0);
+                m_connQ = new CT_ConntectionQuality(0);
                 //we set here the unknown cnr id
                 Prot.Profs.Client.CurrAccessPointID = Util.BaseParams.InitCfg.UnknownAccessPointID;
             }

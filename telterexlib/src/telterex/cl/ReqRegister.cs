@@ -108,7 +108,7 @@ namespace telterex.cl
                 byte[] pOutput = new byte[20];
 
                 //getting the unique device ID
-                ReqRegister.GetDeviceUniqueID(AppData, AppDataSize, (int)1, pOutput, ref uiBufferSize);
+                ReqRegister.GetDeviceUniqueID(AppData, AppDataSize, 1, pOutput, ref uiBufferSize);
                 //Line below shows know many bytes are in the buffer
                 if (uiBufferSize > 0)
                 {

@@ -37,7 +37,7 @@ namespace telterex.cl
 		{
 			get 
 			{
-				return (String)this.pidName;
+				return this.pidName;
 			}
 			set
 			{
