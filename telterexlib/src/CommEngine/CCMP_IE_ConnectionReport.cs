@@ -30,7 +30,7 @@ namespace CommEngine
         /// </summary>
         public override void PrepareIE()
         {
-            m_ieId  = 30;
+            m_ieId = (int)CCMPIEIDS.CCMP_IE_ID_CONNECT_REPORT;
 
             m_macAddr = new CT_MacAddr(Comm.WiFiImpl.GetAssociatedMacAddrOldFrmt());
 

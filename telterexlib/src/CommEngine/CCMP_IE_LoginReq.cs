@@ -23,8 +23,7 @@ namespace CommEngine
         /// </summary>
         public override void PrepareIE()
         {
-            // 20 = the login request IE id
-            m_ieId = 20;
+            m_ieId = (int)Prot.Enums.CCMPIEIDS.CCMP_IE_ID_LOGIN_REQ;
 
             m_cncId = new SolveTo.CT_CncId(Prot.Profs.Client.CurrClientID);
             m_cnuId = new SolveTo.CT_CnuId(Prot.Profs.User.CurrUserID);
