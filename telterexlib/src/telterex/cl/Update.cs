@@ -73,10 +73,9 @@ using Util;
         {
             try
             {
-                string ua = string.Format("http://{0}:{1}/{2}", BaseParams.Update.Host, BaseParams.Update.Port.ToString(), BaseParams.Update.Path);
+                string url = string.Format("http://{0}:{1}/{2}", BaseParams.Update.Host, BaseParams.Update.Port.ToString(), BaseParams.Update.Path);
                 string localFile = Globals.TelteRexPath(System.IO.Path.GetFileName(BaseParams.Update.Path));
-                bool ok = Globals.SaveHttpResponseToFile(ua, localFile, Profs.UserAgentString);
-                BaseParams.Update.UpdateComplete = ok;
+                BaseParams.Update.UpdateComplete = Globals.SaveHttpResponseToFile(url, localFile, Profs.UserAgentString);
                 BaseParams.Update.Save();
             }
             catch (Exception ex)
