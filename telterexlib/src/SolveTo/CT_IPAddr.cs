@@ -52,9 +52,9 @@ namespace SolveTo
                 ret = Util.Globals.IsEqual(this.value, val);
             else
             {
-                CT_IPAddr val2 = obj as CT_IPAddr;
-                if (val2 != null)
-                    ret = Util.Globals.IsEqual(this.value, val2.value);
+                CT_IPAddr ipAddr = obj as CT_IPAddr;
+                if (ipAddr != null)
+                    ret = Util.Globals.IsEqual(this.value, ipAddr.value);
                 else
                     ret = false;
             }
@@ -73,9 +73,7 @@ namespace SolveTo
 
         public override string ToString()
         {
-            string ret = string.Format("{0}.{1}.{2}.{3}", value[0], value[1], value[2], value[3]);
-
-            return ret;
+            return string.Format("{0}.{1}.{2}.{3}", value[0], value[1], value[2], value[3]);
         }
     }
 }
