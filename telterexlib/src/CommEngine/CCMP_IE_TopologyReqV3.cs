@@ -11,7 +11,7 @@ namespace CommEngine
     public class CCMP_IE_TopologyReqV3
     {
         /// <summary>
-        /// Never assigned in the code shown, so it stays 0 unless set elsewhere.
+        /// Never assigned here, so it stays 0 unless set elsewhere.
         /// </summary>
         public readonly int SIZE;
         private int m_ieId;

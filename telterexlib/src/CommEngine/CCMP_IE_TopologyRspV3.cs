@@ -161,7 +161,7 @@ namespace CommEngine
         }
 
         /// <summary>
-        /// Login type is kept in reserved3 and reads as NONE while that slot is null.
+        /// Login type is kept in reserved3 and reads as UNKNOWN while that slot is null.
         /// </summary>
         public Vendors.ELoginType LoginType
         {

@@ -6,7 +6,7 @@ namespace SolveTo
 	public class CT_Double
 	{
 		/// <summary>
-		/// The value stays private with no getter shown; it is 0 after the default constructor.
+		/// The value stays private with no getter; it is 0 after the default constructor.
 		/// </summary>
 		private double value;
 
