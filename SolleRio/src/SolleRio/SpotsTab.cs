@@ -746,7 +746,7 @@ namespace SolleRio
             Icon mid = m_ImageLayers[1][(int)_apInfo.Category] as Icon;
 
             // top layer locked, custom portal
-            Icon top = secHole as Icon;
+            Icon top = secHole;
 
             // draw combined image
             int width = mid.Width + 2;
@@ -967,7 +967,7 @@ namespace SolleRio
         private void Connect()
         {
             // If turn On required - Ask User
-            bool bWifiNeedTurnOn = (!BelraBex.ServiceQuery.WiFiIsOn) ? true : false;
+            bool bWifiNeedTurnOn = !BelraBex.ServiceQuery.WiFiIsOn;
 
             if (bWifiNeedTurnOn == false || MsgBox.Que(Resources.Strings.TurnWiFiOn))
             {

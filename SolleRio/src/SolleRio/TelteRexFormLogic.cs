@@ -182,8 +182,8 @@ namespace SolleRio
             foreach (CheckBox chkView in m_GeneralOptionsChkBxs)
                 chkView.KeyDown += new KeyEventHandler(Ctrl_KeyDown);
             m_DoNothingOnStartup.KeyDown += new KeyEventHandler(Ctrl_KeyDown);
-            ((Control)m_AutoManualBtn).KeyDown += new KeyEventHandler(Ctrl_KeyDown);
-            ((Control)m_WiFiOnOffBtn).KeyDown += new KeyEventHandler(Ctrl_KeyDown);
+            m_AutoManualBtn.KeyDown += new KeyEventHandler(Ctrl_KeyDown);
+            m_WiFiOnOffBtn.KeyDown += new KeyEventHandler(Ctrl_KeyDown);
         }
 
         private void Ctrl_KeyDown(object sender, KeyEventArgs e)
@@ -387,7 +387,7 @@ namespace SolleRio
             // LoadImage leaves the bitmap null when the resource is missing, and then the picture
             // box shows no image.
             LoadImage(out logoImage, "SolleRio.Images." + Vendors.Vendor.Current.LogoImageName);
-            logoPicBox.Image = (Image)logoImage;
+            logoPicBox.Image = logoImage;
 
             // Only categories that have both a vendor name and a summary control are filled in.
             // Extra names, beyond the count of categorySummary, are skipped.
@@ -398,7 +398,7 @@ namespace SolleRio
                     Bitmap img = null;
                     string strImgName = "SolleRio.Images." + Vendors.Vendor.Current.SpotsSummaryCategoriesImageNames[i];
                     LoadImage(out img, strImgName);
-                    categorySummary[i].PicBox.Image = (Image)img; 
+                    categorySummary[i].PicBox.Image = img; 
 
                     categorySummary[i].Description.Text = Vendors.Vendor.Current.SpotsSummaryCategoriesNames[i];
                 }
