@@ -1046,7 +1046,7 @@ namespace SolleRio
 
             // Stored values are 0 for turning Wi-Fi on, 1 for prompting, and anything else,
             // including the default of 2, for doing nothing. Exactly one of the three is checked.
-            switch (Reg.GetInt("WiFiStartOpt", 2))
+            switch (Reg.GetInt(Consts.Reg.WiFiStartOpt, 2))
             {
                 // case wifi on intelligently
                 case 0:
@@ -1118,11 +1118,11 @@ namespace SolleRio
 
             // Saves 0, 1 or 2 to match the mapping read by LoadOptions.
             if (m_TurnOnStartUp.Checked)
-                Reg.Set("WiFiStartOpt", 0);
+                Reg.Set(Consts.Reg.WiFiStartOpt, 0);
             else if (m_PromptOnStartup.Checked)
-                Reg.Set("WiFiStartOpt", 1);
+                Reg.Set(Consts.Reg.WiFiStartOpt, 1);
             else
-                Reg.Set("WiFiStartOpt", 2);
+                Reg.Set(Consts.Reg.WiFiStartOpt, 2);
 
             // The key name "ShowStongAP" must match the one LoadOptions reads.
             Reg.Set("ShowStongAP", ShowStrongAP.Checked);
