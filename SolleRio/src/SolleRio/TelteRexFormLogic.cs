@@ -124,7 +124,7 @@ namespace SolleRio
             // of an update may happen when the TelteRex window is not yet visible
             if (LatestServiceMsg != 0)
             {
-                string m_ConnectedSSIDName = ServiceQuery.ConnectedSSID;
+                string ConnectedSSIDName = ServiceQuery.ConnectedSSID;
 
                 // Scan failure and Wi-Fi off leave the display as it is, because SetWiFiGUIState
                 // has already shown the off state.
@@ -147,17 +147,17 @@ namespace SolleRio
                 }
                 else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_TRYING_TO_CONNECT_MSG)
                 {
-                    TryingToConnect(m_ConnectedSSIDName);
+                    TryingToConnect(ConnectedSSIDName);
                     return;
                 }
                 else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_WIFI_ASSOCIATE_MSG)
                 {
-                    WiFiAssociated(m_ConnectedSSIDName);
+                    WiFiAssociated(ConnectedSSIDName);
                     return;
                 }
                 else if (LatestServiceMsg == (int)EServiceMessages.TELTEREX_SERVICE_VERIFYING_AP_MSG)
                 {
-                    VerifyingAP(m_ConnectedSSIDName);
+                    VerifyingAP(ConnectedSSIDName);
                 }
             }
         }
@@ -308,7 +308,7 @@ namespace SolleRio
                                CategoryList _APListView, 
                                ImageList _APLargeImgList,
                                ITabCtl _TabCtl, 
-                               MenuItem _ConnectMenuItem, 
+                               MenuItem _MenuItemActions, 
                                Control _ButtonRefresh, 
                                MenuItem _MenuItemNameSort, 
                                MenuItem _MenuItemStatusSort,
@@ -331,7 +331,7 @@ namespace SolleRio
             m_APListView = _APListView;
             m_APLargeImgList = _APLargeImgList;
             m_TabCtl = _TabCtl;
-            m_MenuItemActions = _ConnectMenuItem;
+            m_MenuItemActions = _MenuItemActions;
             m_ButtonRefresh = _ButtonRefresh;
             m_MenuItemNameSort = _MenuItemNameSort;
             m_MenuItemStatusSort = _MenuItemStatusSort;
@@ -448,7 +448,7 @@ namespace SolleRio
 
             while (RunTimeForm != null)
             {
-                NullParameterInvoker WithoutScanFunc = null;
+                NullParameterInvoker ScanUpdatedInvoker = null;
 
                 // Allow delegation of ScaUpd handling to readthread only on precise need.
                 // --------------------------
@@ -485,8 +485,8 @@ namespace SolleRio
                 {
                     //---------------------------------
                     // Update needed only if there is scaNum != -2 
-                    WithoutScanFunc = () => { ScanUpdatedFunc(scaNum); };
-                    InnerInvoke(WithoutScanFunc);
+                    ScanUpdatedInvoker = () => { ScanUpdatedFunc(scaNum); };
+                    InnerInvoke(ScanUpdatedInvoker);
                     //---------------------------------
                 }
             }
