@@ -62,7 +62,7 @@ namespace PelnoDor
         {
             // The on/off button takes half the width less one pixel, and the auto/manual button
             // fills the rest. A width of 227 gives (225)/2 = 112.
-            m_WiFiOnOffBtn.Width = (int)((this.Width - 2) / 2);
+            m_WiFiOnOffBtn.Width = (this.Width - 2) / 2;
         }
 
         #endregion
