@@ -75,12 +75,12 @@ namespace PelnoDor
             m_FormLogic.InitializeForm();
 
             //init controls
-            m_TabCtlMain.AddTab(0, Strings.Home, TelteRexFormLogic.HomeTabIcon, m_HomeTb);
-            m_TabCtlMain.AddTab(1, Strings.Spots, TelteRexFormLogic.SpotsTabIcon, m_SpotsTb);
-            m_TabCtlMain.AddTab(2, Strings.Settings, TelteRexFormLogic.OptionsTabIcon, m_OptionsTb);
+            m_TabCtlMain.AddTab((int)TelteRexFormLogic.TelteRexTabs.WiFiTab, Strings.Home, TelteRexFormLogic.HomeTabIcon, m_HomeTb);
+            m_TabCtlMain.AddTab((int)TelteRexFormLogic.TelteRexTabs.SpotsTab, Strings.Spots, TelteRexFormLogic.SpotsTabIcon, m_SpotsTb);
+            m_TabCtlMain.AddTab((int)TelteRexFormLogic.TelteRexTabs.OptionsTab, Strings.Settings, TelteRexFormLogic.OptionsTabIcon, m_OptionsTb);
             // This is set before SetEventsHandlers attaches SelectedIndexChanged, so the menus are
             // built by the explicit calls below instead.
-            m_TabCtlMain.SelectedIndex = 0;
+            m_TabCtlMain.SelectedIndex = (int)TelteRexFormLogic.TelteRexTabs.WiFiTab;
 
             m_HomeTb.Visible = true;
             m_OptionsTb.Visible = false;
@@ -201,15 +201,15 @@ namespace PelnoDor
             // updated in the SelectedIndexChanged handler, not here.
             if (sender == m_MenuItmHomeTab)
             {
-                m_TabCtlMain.SelectedIndex = 0;
+                m_TabCtlMain.SelectedIndex = (int)TelteRexFormLogic.TelteRexTabs.WiFiTab;
             }
             else if (sender == m_MenuItmSpotsTab)
             {
-                m_TabCtlMain.SelectedIndex = 1;
+                m_TabCtlMain.SelectedIndex = (int)TelteRexFormLogic.TelteRexTabs.SpotsTab;
             }
             else if (sender == m_MenuItmOptionsTab)
             {
-                m_TabCtlMain.SelectedIndex = 2;
+                m_TabCtlMain.SelectedIndex = (int)TelteRexFormLogic.TelteRexTabs.OptionsTab;
             }
         }
 
@@ -284,7 +284,7 @@ namespace PelnoDor
             m_RightSoftKey.MenuItems.Add(m_MenuItmSpotsTab);
             m_RightSoftKey.MenuItems.Add(m_MenuItmOptionsTab);
 
-            if (idx == 1)
+            if (idx == (int)TelteRexFormLogic.TelteRexTabs.SpotsTab)
             {
                 //spots View
                 m_RightSoftKey.MenuItems.Add(m_MenuItmSprtrLowMdl);
@@ -314,7 +314,7 @@ namespace PelnoDor
 
             m_MenuItemActions.Text = Strings.Actions;
 
-            if (idx == 1)
+            if (idx == (int)TelteRexFormLogic.TelteRexTabs.SpotsTab)
             {
                 m_MenuItemActions.Text = Strings.Connectivity;
                 // The connect item is left out while its text equals TurnOffWifi. Only Enter Key,
@@ -329,7 +329,7 @@ namespace PelnoDor
 
             m_MenuItemActions.MenuItems.Add(m_MenuItmWiFiOnOff);
 
-            if (idx == 0)
+            if (idx == (int)TelteRexFormLogic.TelteRexTabs.WiFiTab)
             {
                 m_MenuItemActions.MenuItems.Add(m_MenuItmAutoManual);
             }
