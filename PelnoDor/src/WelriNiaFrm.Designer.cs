@@ -21,7 +21,7 @@ namespace PelnoDor
         private System.Windows.Forms.MenuItem m_MenuItemShowOnly;
         private System.Windows.Forms.MenuItem m_MenuItemStrongAP;
         private System.Windows.Forms.MenuItem m_MenuItemFreeAP;
-        private System.Windows.Forms.MenuItem m_MenuItemSortName;
+        private System.Windows.Forms.MenuItem m_MenuItemSortBy;
         private System.Windows.Forms.MenuItem m_MenuItemStatusSort;
         private System.Windows.Forms.MenuItem m_MenuItemQualitySort;
         private System.Windows.Forms.MenuItem m_MenuItemNameSort;
@@ -81,7 +81,7 @@ namespace PelnoDor
             this.m_MenuItmSpotsTab = new System.Windows.Forms.MenuItem();
             this.m_MenuItmOptionsTab = new System.Windows.Forms.MenuItem();
             this.m_MenuItmSprtrLowMdl = new System.Windows.Forms.MenuItem();
-            this.m_MenuItemSortName = new System.Windows.Forms.MenuItem();
+            this.m_MenuItemSortBy = new System.Windows.Forms.MenuItem();
             this.m_MenuItemStatusSort = new System.Windows.Forms.MenuItem();
             this.m_MenuItemQualitySort = new System.Windows.Forms.MenuItem();
             this.m_MenuItemNameSort = new System.Windows.Forms.MenuItem();
@@ -143,7 +143,7 @@ namespace PelnoDor
             this.m_RightSoftKey.MenuItems.Add(this.m_MenuItmSpotsTab);
             this.m_RightSoftKey.MenuItems.Add(this.m_MenuItmOptionsTab);
             this.m_RightSoftKey.MenuItems.Add(this.m_MenuItmSprtrLowMdl);
-            this.m_RightSoftKey.MenuItems.Add(this.m_MenuItemSortName);
+            this.m_RightSoftKey.MenuItems.Add(this.m_MenuItemSortBy);
             this.m_RightSoftKey.MenuItems.Add(this.m_MenuItemShowOnly);
             this.m_RightSoftKey.MenuItems.Add(this.m_MenuItmSprtrTopMdl);
             this.m_RightSoftKey.MenuItems.Add(this.m_menuItemInvite);
@@ -171,12 +171,12 @@ namespace PelnoDor
             // 
             this.m_MenuItmSprtrLowMdl.Text = "-";
             // 
-            // m_MenuItemSortName
+            // m_MenuItemSortBy
             // 
-            this.m_MenuItemSortName.MenuItems.Add(this.m_MenuItemStatusSort);
-            this.m_MenuItemSortName.MenuItems.Add(this.m_MenuItemQualitySort);
-            this.m_MenuItemSortName.MenuItems.Add(this.m_MenuItemNameSort);
-            this.m_MenuItemSortName.Text = "Sort By";
+            this.m_MenuItemSortBy.MenuItems.Add(this.m_MenuItemStatusSort);
+            this.m_MenuItemSortBy.MenuItems.Add(this.m_MenuItemQualitySort);
+            this.m_MenuItemSortBy.MenuItems.Add(this.m_MenuItemNameSort);
+            this.m_MenuItemSortBy.Text = "Sort By";
             // 
             // m_MenuItemStatusSort
             // 

@@ -288,7 +288,7 @@ namespace PelnoDor
             {
                 //spots View
                 m_RightSoftKey.MenuItems.Add(m_MenuItmSprtrLowMdl);
-                m_RightSoftKey.MenuItems.Add(m_MenuItemSortName);
+                m_RightSoftKey.MenuItems.Add(m_MenuItemSortBy);
                 m_RightSoftKey.MenuItems.Add(m_MenuItemShowOnly);
             }
 
