@@ -657,7 +657,7 @@ namespace SolleRio
         {
             int i;
 
-            List<object> categoryImagesNames = null;
+            List<object> categoryImages = null;
 
             Stream datStream = OpenResourceStream(_datFilePath);
             if (datStream != null)
@@ -674,12 +674,12 @@ namespace SolleRio
                 }
                 catch
                 {}
-                categoryImagesNames = new List<object>();
+                categoryImages = new List<object>();
 
                 // Slots start as null, so a category with no image line, or whose image failed to
                 // load, stays null.
                 for (i = 0; i < numOfItems; i++)
-                    categoryImagesNames.Add(null);
+                    categoryImages.Add(null);
 
                 char[] Delimiter = new char[] { ',', ' ', '\t' };
 
@@ -719,7 +719,7 @@ namespace SolleRio
                                     try
                                     {
                                         int index = int.Parse(strCategoryIndex[i]);
-                                        categoryImagesNames[index] = Img;
+                                        categoryImages[index] = Img;
                                     }
                                     catch
                                     {}
@@ -734,7 +734,7 @@ namespace SolleRio
                 datStream.Close();
             }
 
-            return categoryImagesNames;
+            return categoryImages;
         }
 
         /// <summary>
