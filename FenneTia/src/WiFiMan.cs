@@ -130,8 +130,8 @@ namespace FenneTia
         public bool SpotStillVisible(APInfo apInfo)
         {
             ScanNow(false);
-            APInfo tmp = Engine.APListMan.FindAPInList(((AccessPoint)apInfo).MacAddr);
-            return (tmp != null) && tmp.Seen;
+            APInfo scannedAP = Engine.APListMan.FindAPInList(apInfo.MacAddr);
+            return (scannedAP != null) && scannedAP.Seen;
         }
         
         internal void ScanNow(bool _UpdateWep)
@@ -186,10 +186,9 @@ namespace FenneTia
             }            
         }
 
-        internal void Connect(byte[] _MacStr, string _Password)
+        internal void Connect(byte[] _MacAddr, string _Password)
         {
-            APInfo APInfo = Engine.APListMan.FindAPInList(_MacStr);
-            Connect(APInfo, _Password);
+            Connect(Engine.APListMan.FindAPInList(_MacAddr), _Password);
         }
 
         internal void Connect(APInfo _APInfo, string _Password)
