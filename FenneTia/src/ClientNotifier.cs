@@ -84,7 +84,7 @@ namespace FenneTia
 
         internal void NotifyClientsOfService()
         {
-            PostMessage(HWND_BROADCAST, (uint)EServiceMessages.TELTEREX_SERVICE_UP_MSG, (IntPtr)Engine.ClientListner.Hwnd, IntPtr.Zero);
+            PostMessage(HWND_BROADCAST, (uint)EServiceMessages.TELTEREX_SERVICE_UP_MSG, Engine.ClientListner.Hwnd, IntPtr.Zero);
         }
 
         private void NotifyClients(EServiceMessages _EServiceMessages) 
@@ -133,7 +133,7 @@ namespace FenneTia
                         if (_SendMyHwnd) 
                         {
                             PostMessage(_ClientHwnd, (uint)EServiceMessages.TELTEREX_SERVICE_HWND_MSG, 
-                                (IntPtr)Engine.ClientListner.Hwnd, IntPtr.Zero);
+                                Engine.ClientListner.Hwnd, IntPtr.Zero);
                         }
                         m_Clients.Add(_ClientHwnd);
                     }
@@ -377,8 +377,7 @@ namespace FenneTia
 
         public void ClientRegRes(bool _Success) 
         {
-            int int_val = Bool2Int(_Success);
-            NotifyClients(EServiceMessages.TELTEREX_SERVICE_CLIENT_REG_RES_MSG, int_val);
+            NotifyClients(EServiceMessages.TELTEREX_SERVICE_CLIENT_REG_RES_MSG, Bool2Int(_Success));
         }
         public void LoginRes(Prot.Enums.ECStatus _ECStatus) 
         {
@@ -432,8 +431,8 @@ namespace FenneTia
                 // matching StoreScanTotals.
                 for (int ii = 0; ii < 4; ii++) 
                 {
-                    ECommonCategories ECommonCategories = (ECommonCategories)ii;
-                    string valName = "CommonCat" + ECommonCategories.ToString();
+                    ECommonCategories category = (ECommonCategories)ii;
+                    string valName = "CommonCat" + category.ToString();
                     m_Regkey.DeleteValue(valName);
                 }
             } 
@@ -487,9 +486,9 @@ namespace FenneTia
             {
                 for (int ii = 0; ii < 4; ii++) 
                 {
-                    ECommonCategories ECommonCategories = (ECommonCategories)ii;
-                    string valName = "CommonCat" + ECommonCategories.ToString();
-                    m_Regkey.Set(valName, Engine.APListMan.CommonCategoriesCounters[ECommonCategories]);
+                    ECommonCategories category = (ECommonCategories)ii;
+                    string valName = "CommonCat" + category.ToString();
+                    m_Regkey.Set(valName, Engine.APListMan.CommonCategoriesCounters[category]);
                 }
             } 
             catch (RegKeyClosedException) 
