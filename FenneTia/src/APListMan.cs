@@ -32,8 +32,6 @@ namespace FenneTia
         {
             m_OnValueChanged = new ValueChangedDlgt(OnValueChanged);
 
-            BaseAPList tmpList;
-
             try
             {
 
@@ -43,8 +41,7 @@ namespace FenneTia
                 // value. This relies on the enum being numbered from 0 with no gaps.
                 for (int i = 0; i < (int)EConnListTypes.Last; i++)
                 {
-                    tmpList = new BaseAPList();
-                    m_ConnLists.Add(tmpList);
+                    m_ConnLists.Add(new BaseAPList());
                 }
 
                 m_ConnectList = m_ConnLists[(int)EConnListTypes.Connect];
@@ -609,57 +606,56 @@ namespace FenneTia
         /// </summary>
         private void OnValueChanged(AccessPoint _changedAp, EApChangedValueEvents _EventType, object _changedTo)
         {
-            APInfo _refinedCP = _changedAp as APInfo;
-            ValidateCorrectList(_refinedCP);
+            APInfo changedAP = _changedAp as APInfo;
+            ValidateCorrectList(changedAP);
 
             if (m_ScanUpdateNeeded)
                 NotifyGUIScanUpdate();
 
             // Only APs with some lasting state are added to the cache here. An AP that loses all
             // such state is not removed on this path; removal happens in RemoveFromPreferred.
-            if (ShoulbBeInLocalCache(_refinedCP))
+            if (ShoulbBeInLocalCache(changedAP))
             {
-                CacheToValidate(m_LocalCache, _refinedCP, true);
+                CacheToValidate(m_LocalCache, changedAP, true);
                 m_LocalCache.SetSaveNeeded();
                 SaveCaches();
             }
         }
 
         /// <summary>
-        /// This puts the AP into the list GetListForAP picks. The variable names are inverted:
-        /// listToValidate is the wrong list, from which the AP is removed, and listToRemove is the
-        /// right list, to which it is added if absent. Each move sets m_ScanUpdateNeeded.
+        /// This puts the AP into the list GetListForAP picks: it is removed from the other list
+        /// and added to the right one if absent. Each move sets m_ScanUpdateNeeded.
         /// </summary>
         private void ValidateCorrectList(APInfo _changedAp)
         {
             EConnListTypes correctList = GetListForAP(_changedAp);
-            BaseAPList listToValidate;
-            BaseAPList listToRemove;
+            BaseAPList wrongList;
+            BaseAPList rightList;
 
             if (correctList == EConnListTypes.Locked)
             {
-                listToValidate = m_ConnectList;
-                listToRemove = m_LockedList;
+                wrongList = m_ConnectList;
+                rightList = m_LockedList;
             }
             else
             {
-                listToValidate = m_LockedList;
-                listToRemove = m_ConnectList;
+                wrongList = m_LockedList;
+                rightList = m_ConnectList;
             }
 
-            APInfo inList = listToValidate.Find(_changedAp.MacAddr);
+            APInfo inList = wrongList.Find(_changedAp.MacAddr);
 
             if (inList != null)
             {
-                listToValidate.Remove((object)_changedAp);
+                wrongList.Remove(_changedAp);
                 m_ScanUpdateNeeded = true;
             }
 
-            inList = listToRemove.Find(_changedAp.MacAddr);
+            inList = rightList.Find(_changedAp.MacAddr);
 
             if (inList == null)
             {
-                listToRemove.Add(_changedAp);
+                rightList.Add(_changedAp);
                 m_ScanUpdateNeeded = true;
             }
         }
