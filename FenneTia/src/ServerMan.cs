@@ -214,20 +214,19 @@ namespace FenneTia
 						}
 
 						#region ReqFromApp
-						object _appMsg = reqMsg;
-						if (_appMsg != null)
+						if (reqMsg != null)
 						{							
 							String strMyStatusBeforeSend = m_SrvrStatus.ToString();
 
-							bool bRet = HandleReqToSrvr(_appMsg as object);
+							bool bRet = HandleReqToSrvr(reqMsg);
 							if (bRet == true)
 							{
-								Util.Log.SrvrLog("SUCCESS {0} QMsg: {1}", strMyStatusBeforeSend, _appMsg.GetType().Name);
+								Util.Log.SrvrLog("SUCCESS {0} QMsg: {1}", strMyStatusBeforeSend, reqMsg.GetType().Name);
 								continue;
 							}
 							else
 							{
-								Util.Log.SrvrLog("ERR {0} QMsg: {1}", strMyStatusBeforeSend, _appMsg.GetType().Name);
+								Util.Log.SrvrLog("ERR {0} QMsg: {1}", strMyStatusBeforeSend, reqMsg.GetType().Name);
 								HandleFailedReqSent();
 								break;
 							}
