@@ -125,12 +125,6 @@ namespace FenneTia
                     // setting this event.
                     m_QueueEvent.WaitOne(m_eventWaitTimeOut, false);
 
-                    int qCount;
-                    if (m_MsgQueue != null)
-                    {
-                        qCount = m_MsgQueue.Count;
-                        qCount.ToString();
-                    }
                     if (Engine.Quitting)
                     {
                         break;
