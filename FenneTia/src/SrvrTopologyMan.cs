@@ -207,8 +207,7 @@ namespace FenneTia
                     {
                         if (apInfo != null)
                         {
-                            CCMP_IE_TopologyReqV3 TopologyInf = CreateTopologyV3FromAPInfo(apInfo);
-                            topoList.Add(TopologyInf);
+                            topoList.Add(CreateTopologyV3FromAPInfo(apInfo));
                         }
                     }
                 }
@@ -219,8 +218,7 @@ namespace FenneTia
                     {
                         if (apInfo != null)
                         {
-                            CCMP_IE_TopologyReqV3 TopologyInf = CreateTopologyV3FromAPInfo(apInfo);
-                            topoList.Add(TopologyInf);
+                            topoList.Add(CreateTopologyV3FromAPInfo(apInfo));
                         }
                     }
                 }
