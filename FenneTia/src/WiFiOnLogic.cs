@@ -155,10 +155,10 @@ namespace FenneTia
             Log.EngineLog(LogSection.WiFiOnLogic, m_threadIdStr + "------ STARTED AP MANUAL LOGIC ------- ");
             // Captured before the loop because m_ManualAP can become null after a refresh, and the
             // failure notice still needs a name.
-            string MACStr = string.Empty;
+            string apName = string.Empty;
             if (m_ManualAP != null)
             {
-                MACStr = m_ManualAP.Name;
+                apName = m_ManualAP.Name;
             }
             try
             {
@@ -219,7 +219,7 @@ namespace FenneTia
                         {
                             Log.EngineLog(LogSection.WiFiOnLogic, m_threadIdStr + "FAILED manual connect");
                             Log.EngineLog(LogSection.WiFiOnLogic, m_threadIdStr + "AP Gone!");
-                            Engine.ClientNotifier.ManualConFailed(MACStr);
+                            Engine.ClientNotifier.ManualConFailed(apName);
                         }
                     }
                 }
